@@ -34,7 +34,7 @@ namespace Torvotor.Guitar
             {
                 fxLevel += 1;
             }
-            GameManager.Instance.Settings.SetValue(Settings.SettingsValuesNames.SpecialEffects, (int)FxLevel);
+            GameManager.Instance.Settings.SetValue(Settings.SettingsValuesNames.SpecialEffects, FxLevel != FxLevels.Off);
         }
         private static void Settings_OnSettingsChange()
         {
@@ -45,7 +45,10 @@ namespace Torvotor.Guitar
         {
             if (enabled)
             {
-                fxLevel = FxLevels.AllOn;
+                if (fxLevel == FxLevels.Off)
+                {
+                    fxLevel = FxLevels.AllOn;
+                }
             }
             else
             {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Torvotor.Audio;
 using Torvotor.Guitar;
-using Settings;
+using SettingsValuesNames = Torvotor.Guitar.Settings.SettingsValuesNames;
 using UnityEngine;
 
 namespace Torvotor.Guitar

@@ -23,7 +23,7 @@ namespace Torvotor.Guitar
 
         public void Touch(int pointIndex)
         {
-            if (FxSettingsManager.FxLevel == FxSettingsManager.FxLevels.High || FxSettingsManager.FxLevel == FxSettingsManager.FxLevels.GuitarOn)
+            if (FxSettingsManager.FxLevel == FxSettingsManager.FxLevels.AllOn || FxSettingsManager.FxLevel == FxSettingsManager.FxLevels.GuitarOn)
             {
                 if (pointIndex < guitarString.Points.Count)
                 {

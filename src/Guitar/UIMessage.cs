@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using Torvotor.Utils;
-using Torvotor.Guitar.Note;
-using Torvotor.Guitar.Chord;
 
 namespace Torvotor.Guitar
 {

@@ -1,0 +1,165 @@
+// Stand-in for TouchScript's Gesture: the base of the game's gestures; it keeps the touches TouchInput gives it and
+// tells the game's handlers where they are.
+using System.Collections.Generic;
+using TouchScript.Hit;
+using UnityEngine;
+
+namespace TouchScript.Gestures
+{
+    /// <summary>
+    /// A gesture on an object. It receives the touches that begin on the object (or on its children) while it is
+    /// enabled; disabling it drops the touches it holds.
+    /// </summary>
+    public abstract class Gesture : MonoBehaviour
+    {
+        [SerializeField]
+        private bool combineTouches;
+        [SerializeField]
+        private bool ignoreChildren;
+
+        private List<ITouch> touches;
+        private List<Gesture> friendlyGestures;
+
+        /// <summary>
+        /// Kept for the callers; the stand-in treats every touch on its own.
+        /// </summary>
+        public bool CombineTouches
+        {
+            get { return combineTouches; }
+            set { combineTouches = value; }
+        }
+
+        /// <summary>
+        /// When set, touches that begin on a child object do not reach this gesture.
+        /// </summary>
+        public bool IgnoreChildren
+        {
+            get { return ignoreChildren; }
+            set { ignoreChildren = value; }
+        }
+
+        /// <summary>
+        /// The gesture's touches still down, the earliest first. A lifted touch is still listed while the events
+        /// its lift raises run, so that handlers can read where it was lifted.
+        /// </summary>
+        public IList<ITouch> ActiveTouches
+        {
+            get { return Touches.AsReadOnly(); }
+        }
+
+        private List<ITouch> Touches
+        {
+            get
+            {
+                if (touches == null)
+                {
+                    touches = new List<ITouch>();
+                }
+                return touches;
+            }
+        }
+
+        /// <summary>
+        /// Kept for the callers; in the stand-in all gestures recognise side by side anyway.
+        /// </summary>
+        public void AddFriendlyGesture(Gesture gesture)
+        {
+            if (friendlyGestures == null)
+            {
+                friendlyGestures = new List<Gesture>();
+            }
+            if (gesture != null && gesture != this && !friendlyGestures.Contains(gesture))
+            {
+                friendlyGestures.Add(gesture);
+            }
+        }
+
+        /// <summary>
+        /// The hit of the first active touch, if it lies on this gesture's object or on one of its children;
+        /// otherwise hit is null and the result false.
+        /// </summary>
+        public bool GetTargetHitResult(out ITouchHit hit)
+        {
+            hit = null;
+            if (Touches.Count == 0)
+            {
+                return false;
+            }
+            ITouchHit found = Touches[0].Hit;
+            if (found == null || !IsOnThis(found.Transform))
+            {
+                return false;
+            }
+            hit = found;
+            return true;
+        }
+
+        protected void OnDisable()
+        {
+            Touches.Clear();
+        }
+
+        internal void TouchBegan(TouchPoint touch)
+        {
+            Touches.Add(touch);
+            if (Touches.Count == 1)
+            {
+                OnFirstTouchBegan();
+            }
+        }
+
+        internal void TouchMoved(TouchPoint touch)
+        {
+            if (Touches.Contains(touch))
+            {
+                OnTouchMoved(touch);
+            }
+        }
+
+        internal void TouchEnded(TouchPoint touch)
+        {
+            if (!Touches.Contains(touch))
+            {
+                return;
+            }
+            if (Touches.Count == 1)
+            {
+                OnLastTouchEnding();
+            }
+            Touches.Remove(touch);
+        }
+
+        /// <summary>
+        /// The gesture's first touch has begun (it is in ActiveTouches).
+        /// </summary>
+        internal virtual void OnFirstTouchBegan()
+        {
+        }
+
+        /// <summary>
+        /// One of the gesture's touches has moved.
+        /// </summary>
+        internal virtual void OnTouchMoved(TouchPoint touch)
+        {
+        }
+
+        /// <summary>
+        /// The gesture's last touch is being lifted (it is still in ActiveTouches).
+        /// </summary>
+        internal virtual void OnLastTouchEnding()
+        {
+        }
+
+        private bool IsOnThis(Transform hitTransform)
+        {
+            for (Transform current = hitTransform; current != null; current = current.parent)
+            {
+                if (current == transform)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+namespace Torvotor.Tests
+{
+    /// <summary>
+    /// Plays the game as a user does: the player as its own process, a command script on its input, its printed lines.
+    /// Each run gets its own PlayerPrefs file; runs sharing one (a restart) pass the same Prefs.
+    /// </summary>
+    public class PlayerRun
+    {
+        public string Prefs = Path.Combine(Path.GetTempPath(), "guitar-test-" + Guid.NewGuid().ToString("N") + ".xml");
+
+        public string Play(params string[] commands)
+        {
+            ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "player.dll") + "\" --prefs \"" + Prefs + "\"");
+            start.RedirectStandardInput = true;
+            start.RedirectStandardOutput = true;
+            start.RedirectStandardError = true;
+            start.UseShellExecute = false;
+            using (Process process = Process.Start(start))
+            {
+                process.StandardInput.Write(string.Join("\n", commands) + "\n");
+                process.StandardInput.Close();
+                string output = process.StandardOutput.ReadToEnd();
+                string errors = process.StandardError.ReadToEnd();
+                Assert.True(process.WaitForExit(60000), "the player did not end");
+                Assert.Equal("", errors);
+                return output;
+            }
+        }
+    }
+}
