@@ -65,10 +65,10 @@ namespace Torvotor.Player
         static void Command(string[] words)
         {
             float[] numbers = Numbers(words);
+            Vector2 point;
             switch (words[0])
             {
-                case "tap" when words.Length == 2 || numbers?.Length == 2:
-                    Vector2 point;
+                case "tap" when words.Length >= 2:
                     if (At(words, numbers, out point))
                     {
                         TouchInput.Begin(Finger, point);
@@ -77,7 +77,7 @@ namespace Torvotor.Player
                         Engine.Run(0.1f);
                     }
                     break;
-                case "press" when words.Length == 2 || numbers?.Length == 2:
+                case "press" when words.Length >= 2:
                     if (At(words, numbers, out point))
                     {
                         TouchInput.Begin(Finger, point);
@@ -140,7 +140,8 @@ namespace Torvotor.Player
         }
 
         /// <summary>
-        /// The screen point of a world point "X Y" or of the centre of a visible object's collider "PATH".
+        /// The screen point of a world point "X Y" or of the centre of a visible object's collider "PATH" (which may
+        /// hold spaces, as "Main Camera" does).
         /// </summary>
         static bool At(string[] words, float[] numbers, out Vector2 point)
         {
@@ -150,11 +151,12 @@ namespace Torvotor.Player
                 point = ScreenPoint(numbers[0], numbers[1]);
                 return true;
             }
-            GameObject target = Find(words[1]);
+            string path = string.Join(" ", words, 1, words.Length - 1);
+            GameObject target = Find(path);
             Collider2D collider = target != null ? target.GetComponent<Collider2D>() : null;
             if (target == null || !target.activeInHierarchy || collider == null)
             {
-                Console.WriteLine("error: nothing to touch at " + words[1]);
+                Console.WriteLine("error: nothing to touch at " + path);
                 return false;
             }
             point = Camera.main.WorldToScreenPoint(collider.bounds.center);
@@ -193,7 +195,8 @@ namespace Torvotor.Player
             Text text = transform.GetComponent<Text>();
             if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
             {
-                Console.WriteLine("  " + path + ": " + text.text.Replace("\n", " / "));
+                Vector3 position = transform.position;
+                Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  {0} at {1:0.00} {2:0.00}: {3}", path, position.x, position.y, text.text.Replace("\n", " / ")));
             }
             foreach (Transform child in transform)
             {

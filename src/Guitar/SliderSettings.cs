@@ -6,7 +6,6 @@ namespace Torvotor.Guitar
     /// <summary>
     /// A slider of a settings panel: shows a number setting and stores its changes.
     /// </summary>
-    [RequireComponent(typeof(Slider))]
     public class SliderSettings : MonoBehaviour
     {
         public Settings.SettingsValuesNames settingsValueName;

@@ -8,7 +8,6 @@ namespace Torvotor.Guitar
     /// The solo mode's camera: frames the fretboard below the GUI and slides along the neck when a
     /// MoveCameraButton is pressed, never past the nut or the last fret.
     /// </summary>
-    [RequireComponent(typeof(Camera))]
     public class SoloModeCamera : MonoBehaviour
     {
         /// <summary>
@@ -37,6 +36,7 @@ namespace Torvotor.Guitar
         private const float defaultStringsHalfSpan = 1.5f;    // used when the scene has no strings
 
         private Camera cameraMain;
+        private float sceneSize;                              // the scene's size, which its GUI is laid out for
         private GuitarModel guitarModel;
         private float stringsHalfSpan;
         private float targetX;
@@ -49,6 +49,7 @@ namespace Torvotor.Guitar
         private void Awake()
         {
             cameraMain = GetComponent<Camera>();
+            sceneSize = cameraMain.orthographicSize;
         }
 
         private void Start()
@@ -115,8 +116,9 @@ namespace Torvotor.Guitar
         #region Framing
 
         /// <summary>
-        /// Chooses the size and height of the view so that the strings fill the screen below the GUI,
-        /// which takes its share of the screen's height by the solo mode's GUI state.
+        /// Chooses the size and height of the view so that the strings sit in the middle of the screen below the
+        /// GUI, which takes its share of the screen's height by the solo mode's GUI state. The view keeps the
+        /// scene's size (its GUI is laid out for it) unless the strings need more room.
         /// </summary>
         private void UpdateFraming()
         {
@@ -125,9 +127,9 @@ namespace Torvotor.Guitar
                 ? guitarModel.soloModeNormalUIHeight
                 : guitarModel.soloModeSmallGuitarHeight;
 
-            // the strings (centred on y = 0) and a margin of half a string spacing fill the lower (1 - guiHeight)
+            // the strings (centred on y = 0) and a margin of half a string spacing must fit the lower (1 - guiHeight)
             float boardHalfHeight = stringsHalfSpan * 1.2f;
-            cameraMain.orthographicSize = boardHalfHeight / (1f - guiHeight);
+            cameraMain.orthographicSize = Mathf.Max(sceneSize, boardHalfHeight / (1f - guiHeight));
 
             Vector3 position = transform.position;
             position.y = guiHeight * cameraMain.orthographicSize;

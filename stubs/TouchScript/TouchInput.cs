@@ -136,7 +136,7 @@ namespace TouchScript
 
         /// <summary>
         /// The topmost enabled collider on an active object under a screen position (smallest world z; on a tie
-        /// the one created last), or null.
+        /// the one created last), or null. Colliders behind the camera are out of its view and not hit.
         /// </summary>
         internal static TouchHit2D HitAt(Vector2 screenPosition)
         {
@@ -151,7 +151,8 @@ namespace TouchScript
             Collider2D top = null;
             foreach (Collider2D collider in UnityEngine.Object.FindObjectsOfType<Collider2D>())
             {
-                if (!collider.enabled || !collider.gameObject.activeInHierarchy || !collider.OverlapPoint(point))
+                if (!collider.enabled || !collider.gameObject.activeInHierarchy || !collider.OverlapPoint(point)
+                    || collider.transform.position.z <= camera.transform.position.z)
                 {
                     continue;
                 }

@@ -12,12 +12,7 @@ namespace UnityEngine
 {
     internal static class Cloner
     {
-        internal class Placement
-        {
-            public Vector3 position;
-        }
-
-        internal static Object Instantiate(Object original, Placement placement)
+        internal static Object Instantiate(Object original, Vector3? position)
         {
             if (ReferenceEquals(original, null) || original.isDestroyed)
             {
@@ -31,9 +26,7 @@ namespace UnityEngine
             }
             if (go == null)
             {
-                Object copy = (Object)MemberwiseCopy(original);
-                copy.name = original.name + "(Clone)";
-                return copy;
+                throw new ArgumentException("The stand-in copies only GameObjects and components: " + original);
             }
 
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
@@ -55,9 +48,9 @@ namespace UnityEngine
                 Engine.Unsuspend();
             }
             root.name = go.name + "(Clone)";
-            if (placement != null)
+            if (position.HasValue)
             {
-                root.transform.localPosition = placement.position;
+                root.transform.localPosition = position.Value;
             }
             Engine.Refresh(root);
             return component != null ? map[component] : root;
@@ -142,9 +135,10 @@ namespace UnityEngine
                 copy = o != null && map.TryGetValue(o, out mapped) ? mapped : value;
                 return true;
             }
-            if (declared.IsPrimitive || declared.IsEnum || declared == typeof(string) || declared == typeof(decimal))
+            if (declared.IsPrimitive || declared.IsEnum || declared == typeof(string) ||
+                (declared.IsValueType && (declared.Namespace == "UnityEngine" || IsSerializableRecord(declared))))
             {
-                copy = value;
+                copy = value; // structs (Vector3, Color, Bounds ...) are copied by value
                 return true;
             }
             if (typeof(UnityEventBase).IsAssignableFrom(declared))
@@ -201,10 +195,6 @@ namespace UnityEngine
             {
                 if (value == null)
                 {
-                    if (declared.IsValueType)
-                    {
-                        return false;
-                    }
                     value = NewInstance(declared);
                 }
                 copy = NewInstance(value.GetType());
@@ -230,10 +220,6 @@ namespace UnityEngine
 
         private static object NewInstance(Type t)
         {
-            if (t.IsValueType)
-            {
-                return Activator.CreateInstance(t);
-            }
             ConstructorInfo ctor = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
                 null, Type.EmptyTypes, null);
             return ctor != null ? ctor.Invoke(null) : RuntimeHelpers.GetUninitializedObject(t);
@@ -241,7 +227,7 @@ namespace UnityEngine
 
         private static void CopyRecordFields(object source, object target, Dictionary<Object, Object> map)
         {
-            for (Type t = source.GetType(); t != null && t != typeof(object) && t != typeof(ValueType); t = t.BaseType)
+            for (Type t = source.GetType(); t != null && t != typeof(object); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public |
                                                     BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

@@ -88,9 +88,10 @@ namespace UnityEngine
             return Cloner.Instantiate(original, null);
         }
 
+        // The rotation is not used: the stand-in has no rotation maths.
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            return Cloner.Instantiate(original, new Cloner.Placement { position = position });
+            return Cloner.Instantiate(original, position);
         }
 
         public static T Instantiate<T>(T original) where T : Object
@@ -100,7 +101,7 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return (T)Cloner.Instantiate(original, new Cloner.Placement { position = position });
+            return (T)Cloner.Instantiate(original, position);
         }
 
         #endregion
@@ -161,11 +162,6 @@ namespace UnityEngine
                 found.Add((T)o);
             }
             return found.ToArray();
-        }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return new List<Object>(Engine.FindLive(type)).ToArray();
         }
 
         #endregion
