@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Torvotor.Tests
@@ -30,6 +32,22 @@ namespace Torvotor.Tests
                 Assert.Equal("", errors);
                 return output;
             }
+        }
+
+        /// <summary>
+        /// The texts that look printed on the objects whose path holds pathPart, in the order printed.
+        /// </summary>
+        public static List<string> Texts(string output, string pathPart)
+        {
+            List<string> texts = new List<string>();
+            foreach (Match match in Regex.Matches(output, @"^  (.*) at \S+ \S+: (.*)$", RegexOptions.Multiline))
+            {
+                if (match.Groups[1].Value.Contains(pathPart))
+                {
+                    texts.Add(match.Groups[2].Value);
+                }
+            }
+            return texts;
         }
     }
 }

@@ -11,10 +11,7 @@ namespace Torvotor.Tests
 
             Assert.Contains("scene: ChordModeScene", output);
             Assert.DoesNotContain("error", output);
-            foreach (string chord in new[] { "G7", "F", "C", "E7", "Dm", "Am" })
-            {
-                Assert.Contains("/Text: " + chord + "\n", output);
-            }
+            Assert.Equal(new[] { "G7", "F", "C", "E7", "Dm", "Am" }, PlayerRun.Texts(output, "ChordsPanel/ChordButton"));
             Assert.Contains("sound: E4 on String", output);
         }
     }
