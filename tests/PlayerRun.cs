@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -32,6 +33,16 @@ namespace Torvotor.Tests
                 Assert.Equal("", errors);
                 return output;
             }
+        }
+
+        /// <summary>
+        /// The notes sounded after the first run of a command, in order.
+        /// </summary>
+        public static string Notes(string output, string command)
+        {
+            string after = output.Substring(output.IndexOf("> " + command));
+            after = after.Substring(0, after.IndexOf("\n> ") < 0 ? after.Length : after.IndexOf("\n> "));
+            return string.Join(" ", Regex.Matches(after, @"sound: (\S+) on String").Select(match => match.Groups[1].Value));
         }
 
         /// <summary>

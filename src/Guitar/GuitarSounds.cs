@@ -22,11 +22,11 @@ namespace Torvotor.Guitar
         private static readonly float[] slideSpeedLimits = new float[] { 15f, 30f, 45f, 60f };
 
         /// <summary>
-        /// The note of the touched fret, e.g. "E4" or "F#4".
+        /// The note of the touched fret, e.g. "E4" or "F#4"; a muted string (fret -1) sounds open.
         /// </summary>
         public static string GetFretSoundName(FretTouchResult fretTouchResult)
         {
-            int note = openStringNotes[fretTouchResult.StringIndex] + fretTouchResult.FretIndex;
+            int note = openStringNotes[fretTouchResult.StringIndex] + System.Math.Max(fretTouchResult.FretIndex, 0);
             return noteNames[note % 12] + (note / 12 - 1);
         }
 
