@@ -130,7 +130,7 @@ namespace Torvotor.Guitar{
 			chordsDictionary.TryGetValue(keyNote + ";" + name + ";1", out tmpChord);
 			if(tmpChord != null){
 				if(!userChords.Contains(tmpChord)){
-					if (userChords.Count <= CHORDS_MAX_COUNT) {
+					if (userChords.Count < CHORDS_MAX_COUNT) {
 						userChords.Add (tmpChord);
 						SaveUserChords ();
 					} else {

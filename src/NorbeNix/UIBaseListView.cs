@@ -274,6 +274,11 @@ namespace Torvotor.NorbeNix
             {
                 RebuildList();
             }
+            else if (BoundsCalculateCoroutine != null)
+            {
+                // coroutines stop while the list is hidden: keep its bounds (and so its bounce) up to date again
+                ListLastCalculate();
+            }
         }
 
         public virtual void OnDisable()

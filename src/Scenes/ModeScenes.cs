@@ -70,10 +70,10 @@ namespace Torvotor.Scenes
             }
 
             builder.Add("ChordsPanel/ChordsLibraryPanel", 0, 0);
-            LibraryList(builder, "ChordsPanel/ChordsLibraryPanel/KeysLibraryList", -16.5f, ChordLibraryUIList.ListTypes.KeyNote, ChordLibraryButton.ButtonTypes.KeyNote);
-            LibraryList(builder, "ChordsPanel/ChordsLibraryPanel/NamesLibraryList", -14.5f, ChordLibraryUIList.ListTypes.Name, ChordLibraryButton.ButtonTypes.Name);
-            builder.LabelledButton<ChordLibraryEditButton>("ChordsPanel/ChordsLibraryPanel/Add", -12.5f, 1f, "Add").buttonType = ChordLibraryEditButton.ButtonTypes.Add;
-            builder.LabelledButton<ChordLibraryEditButton>("ChordsPanel/ChordsLibraryPanel/Delete", -12.5f, -1f, "Delete").buttonType = ChordLibraryEditButton.ButtonTypes.Delete;
+            LibraryList(builder, "ChordsPanel/ChordsLibraryPanel/KeysLibraryList", -15f, ChordLibraryUIList.ListTypes.KeyNote, ChordLibraryButton.ButtonTypes.KeyNote);
+            LibraryList(builder, "ChordsPanel/ChordsLibraryPanel/NamesLibraryList", -13f, ChordLibraryUIList.ListTypes.Name, ChordLibraryButton.ButtonTypes.Name);
+            builder.LabelledButton<ChordLibraryEditButton>("ChordsPanel/ChordsLibraryPanel/Add", -11f, 1f, "Add").buttonType = ChordLibraryEditButton.ButtonTypes.Add;
+            builder.LabelledButton<ChordLibraryEditButton>("ChordsPanel/ChordsLibraryPanel/Delete", -11f, -1f, "Delete").buttonType = ChordLibraryEditButton.ButtonTypes.Delete;
 
             GameObject smallGuitar = builder.Add("ChordsPanel/ChordsLibraryPanel/SmallGuitar", -6f, 4.2f, typeof(SpriteRenderer), typeof(ChordsModeSmallGuitar));
             smallGuitar.transform.localScale = new Vector3(0.25f, 0.25f, 1f);

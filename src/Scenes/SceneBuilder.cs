@@ -2,6 +2,7 @@
 // code, with the components, inspector values and blank placeholder sprites the scripts need.
 using System;
 using System.Collections.Generic;
+using Torvotor.NorbeNix;
 using TouchScript.Gestures;
 using UnityEngine;
 using UnityEngine.UI;
@@ -43,11 +44,19 @@ namespace Torvotor.Scenes
         }
 
         /// <summary>
-        /// A touchable object: a blank sprite and a box collider of the given size, then the component T.
+        /// A touchable object: a blank sprite and a box collider of the given size, then the component T (a button
+        /// shows that sprite in its normal state).
         /// </summary>
         public T Button<T>(string path, float x, float y, float width = 1.2f, float height = 1f) where T : Component
         {
-            return Touchable(path, x, y, width, height).AddComponent<T>();
+            GameObject gameObject = Touchable(path, x, y, width, height);
+            T component = gameObject.AddComponent<T>();
+            UIBaseButton button = component as UIBaseButton;
+            if (button != null)
+            {
+                button.defaultIcon = gameObject.GetComponent<SpriteRenderer>().sprite;
+            }
+            return component;
         }
 
         public GameObject Touchable(string path, float x, float y, float width = 1.2f, float height = 1f)
