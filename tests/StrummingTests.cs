@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Torvotor.Audio;
+using Torvotor.Guitar;
+using UnityEngine;
+using Xunit;
+
+namespace Torvotor.Tests
+{
+    [Collection("Engine")]
+    public class StrummingTests
+    {
+        const string Hold = "press Main Camera/GUI/StrummingMenu/Strumming";
+
+        readonly GameFixture game;
+
+        public StrummingTests(GameFixture game)
+        {
+            this.game = game;
+            Engine.PlayerPrefsPath = game.Prefs;
+        }
+
+        /// <summary>
+        /// The times of the sounds whose clip name starts with clip, from a command on.
+        /// </summary>
+        static List<float> Times(string output, string command, string clip)
+        {
+            string after = output.Substring(output.IndexOf("> " + command));
+            return Regex.Matches(after, @"^(\S+) sound: " + Regex.Escape(clip) + @"\S* on", RegexOptions.Multiline)
+                .Select(match => float.Parse(match.Groups[1].Value, CultureInfo.InvariantCulture)).ToList();
+        }
+
+        [Fact]
+        public void PatternsRepeatAtTheTempoUntilReleasedAndFollowTheMetronomeTempo()
+        {
+            string output = new PlayerRun().Play(
+                "tap ChordsPanel/ChordButton2", Hold + "1Button", "wait 4.5", "release", "wait 1",
+                Hold + "2Button", "wait 4", "release",
+                "tap Main Camera/Metronome/metronomOFF", "wait 1.5",
+                "press Main Camera/Metronome/metronomeGUI/MetronomGUI/TapVolume_Side/arrow_down", "wait 1.9", "release",
+                "tap Main Camera/Metronome/closeSide/close", "wait 2", "look",
+                Hold + "1Button", "wait 2", "release", "wait 1");
+
+            List<float> atTempo120 = Times(output, Hold + "1Button", "E4");
+            Assert.InRange(atTempo120.First(time => time > atTempo120[0] + 3.9f) - atTempo120[0], 3.95f, 4.05f);
+            Assert.DoesNotContain("E2", PlayerRun.Notes(output, "wait 4.5"));
+            Assert.DoesNotContain(atTempo120, time => time > atTempo120[0] + 4.6f && time < atTempo120[0] + 5.4f);
+            Assert.NotEmpty(Times(output, Hold + "2Button", "StrummingEffect"));
+            Assert.Contains("63", PlayerRun.Texts(output, "tempoValue_txt"));
+            List<float> atTempo63 = Times(output.Substring(output.LastIndexOf("> look")), Hold + "1Button", "C3");
+            Assert.InRange(atTempo63[1] - atTempo63[0], 0.93f, 0.97f);
+        }
+    
+        static float[] StringVolumes()
+        {
+            float[] volumes = new float[6];
+            for (int i = 0; i < 6; i++)
+            {
+                AudioManager.Instance.AudioMixerGetParameterValue(AudioManager.AudioMixerParameters.String0Volume + i, out volumes[i]);
+            }
+            return volumes;
+        }
+
+        [Fact]
+        public void MutingSoundsEachStringOnceThenDampsThemUntilEachIsPlayedAgain()
+        {
+            List<string> sounds = new List<string>();
+            Action<string> listen = line => { if (line.StartsWith("sound:")) sounds.Add(line); };
+            Engine.Logged += listen;
+            game.Press("Main Camera/GUI/StrummingMenu/Strumming4Button");
+            Engine.Run(1.5f);
+            Engine.Logged -= listen;
+
+            Assert.Equal(6, sounds.Count(line => Regex.IsMatch(line, " on String[0-5]")));
+            Assert.All(StringVolumes(), volume => Assert.True(volume < -75f));
+            game.Release();
+            Engine.Run(0.5f);
+            Assert.All(StringVolumes(), volume => Assert.True(volume < -75f));
+            game.Press(new Vector2(0, 1f));
+            game.Release();
+            Assert.Equal(0f, StringVolumes()[0]);
+            Assert.True(StringVolumes()[1] < -75f);
+        }
+
+        [Fact]
+        public void PatternTimesComeFromMeasureBeatAndTickAtTheTempoAndCloseTheTwoMeasures()
+        {
+            StrummingModel model = new StrummingModel();
+            model.UpdateTempo(120);
+            List<double[]> pattern = model.GetStrummingPattern(0);
+
+            Assert.Equal(new[] { 0, 0.25, 5 }, pattern[0]);
+            Assert.Equal(20 / 1920.0, pattern[1][0], 6);
+            Assert.Equal(4, pattern.Sum(step => step[0]), 6);
+            Assert.Equal(-1, pattern[pattern.Count - 1][2]);
+            model.UpdateTempo(60);
+            Assert.Equal(new[] { 0, 0.5, 5 }, model.GetStrummingPattern(0)[0]);
+            Assert.Equal(8, model.GetStrummingPattern(0).Sum(step => step[0]), 6);
+        }
+
+        [Fact]
+        public void AMalformedStrummingLineIsReadAsZeroOrLeftOut()
+        {
+            StrummingXmlData data = new StrummingXmlData();
+            data.metrum = 4;
+            data.stringTiming = new List<string> { "1 1 0 480 0 5", "1 2 x 480 0 4", "1 3 0 480 0" };
+
+            Strumming strumming = new Strumming(data);
+
+            Assert.Equal(2, strumming.StringTiming.Count);
+            Assert.Equal(new double[] { 1, 2, 0, 480, 0, 4 }, strumming.StringTiming[1]);
+        }
+    }
+}
