@@ -1,5 +1,6 @@
 // Stand-in for Unity's audio playback (nothing is heard): AudioClip (silent, 1 s), AudioSource and AudioSettings.
-// Starting and stopping a sound is reported as a log line ("sound: ..." / "stop: ...") through Engine.Logged.
+// Starting and stopping a sound and bending a sounding one are reported as log lines ("sound: ...", "stop: ...",
+// "pitch: ...") through Engine.Logged.
 using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine.Audio;
@@ -67,10 +68,18 @@ namespace UnityEngine
             set { m_Volume = Mathf.Clamp01(value); }
         }
 
+        // A sounding source whose pitch changes (a bend) is heard changing: reported as a line.
         public float pitch
         {
             get { return m_Pitch; }
-            set { m_Pitch = value; }
+            set
+            {
+                if (Mathf.Abs(value - m_Pitch) >= 0.005f && isPlaying && state == State.Sounding)
+                {
+                    Engine.Log(string.Format(CultureInfo.InvariantCulture, "pitch: {0} {1:0.00}", gameObject.name, value));
+                }
+                m_Pitch = value;
+            }
         }
 
         public bool loop
