@@ -14,6 +14,8 @@ namespace Torvotor.Player
     {
         const int Finger = 0;
         const int StepsPerDrag = 12;
+        // texts shrunk below this (a closed panel scaled down to nothing) are not visible
+        const float MinimumVisibleScale = 0.05f;
 
         public static int Main(string[] args)
         {
@@ -141,7 +143,7 @@ namespace Torvotor.Player
 
         /// <summary>
         /// The screen point of a world point "X Y" or of the centre of a visible object's collider "PATH" (which may
-        /// hold spaces, as "Main Camera" does).
+        /// hold spaces, as "Main Camera" does); the latter is printed.
         /// </summary>
         static bool At(string[] words, float[] numbers, out Vector2 point)
         {
@@ -160,6 +162,7 @@ namespace Torvotor.Player
                 return false;
             }
             point = Camera.main.WorldToScreenPoint(collider.bounds.center);
+            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  at {0:0.00} {1:0.00}", collider.bounds.center.x, collider.bounds.center.y));
             return true;
         }
 
@@ -193,7 +196,7 @@ namespace Torvotor.Player
                 return;
             }
             Text text = transform.GetComponent<Text>();
-            if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
+            if (text != null && text.enabled && !string.IsNullOrEmpty(text.text) && transform.lossyScale.x > MinimumVisibleScale)
             {
                 Vector3 position = transform.position;
                 Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  {0} at {1:0.00} {2:0.00}: {3}", path, position.x, position.y, text.text.Replace("\n", " / ")));

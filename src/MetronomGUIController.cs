@@ -859,6 +859,7 @@ public class MetronomGUIController : MonoBehaviour
 	    }
 	    else
 	    {
+            delayFinal = 0d;
             for (i = 0; i < tapTab.Count; i++)
             {
                 delayFinal += (double)tapTab[i];

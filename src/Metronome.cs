@@ -54,11 +54,20 @@ public class Metronome : MonoBehaviour
     }
 
     /// <summary>
-    /// Moves the object's local x (horizontal) or y to the target; metOFFmove is true until it arrives.
+    /// Moves the object to the world x (horizontal) or y of the target; metOFFmove is true until it arrives.
     /// </summary>
     public IEnumerator CameraSmoothDampToSettingsPosition(GameObject obj, float target, bool horizontal)
     {
-        return SmoothDamp(obj, target, target, horizontal, !horizontal);
+        Transform parent = obj.transform.parent;
+        if (horizontal)
+        {
+            target = (target - parent.position.x) / parent.lossyScale.x;
+        }
+        else
+        {
+            target = (target - parent.position.y) / parent.lossyScale.y;
+        }
+        return SmoothDamp(obj, target, target, horizontal, !horizontal, true);
     }
 
     /// <summary>
@@ -66,10 +75,10 @@ public class Metronome : MonoBehaviour
     /// </summary>
     public IEnumerator CameraSmoothDampToSettingsPosition(GameObject obj, float x, float y)
     {
-        return SmoothDamp(obj, x, y, true, true);
+        return SmoothDamp(obj, x, y, true, true, false);
     }
 
-    private IEnumerator SmoothDamp(GameObject obj, float x, float y, bool moveX, bool moveY)
+    private IEnumerator SmoothDamp(GameObject obj, float x, float y, bool moveX, bool moveY, bool restingPlace)
     {
         Vector3 position;
         float velocityX = 0f;
@@ -104,6 +113,13 @@ public class Metronome : MonoBehaviour
             position.y = y;
         }
         obj.transform.localPosition = position;
+        if (restingPlace && obj.transform == metronomOFF)
+        {
+            // the icon's new place: a tap that opens the metronome keeps it there, and so does the next start
+            tmpMetOFFPosition = position;
+            MetronomeManagerScript.Instance.settings.oldmetOFFposition = position;
+            MetronomeManagerScript.Instance.SaveSettings();
+        }
         metOFFmove = false;
     }
 }

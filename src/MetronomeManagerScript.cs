@@ -62,6 +62,11 @@ public class MetronomeManagerScript : MonoBehaviour
             serializer.Serialize(writer, settings);
             PlayerPrefs.SetString(SettingsKey, writer.ToString());
         }
+        if (settings.chordMode)
+        {
+            // in the chord mode the metronome's tempo is the game's
+            GameManager.Instance.SaveSettings();
+        }
         PlayerPrefs.Save();
     }
 

@@ -238,13 +238,13 @@ namespace Torvotor.Scenes
             tempo.onValueChanged.AddListener(delegate { controller.SliderTempoChange(); });
             builder.Label(gui + "/TapVolume_Side/SliderTempo/tempoValue_txt", 0, 0.7f);
             builder.Label(gui + "/TapVolume_Side/tempoName_Txt", 0, 3.2f);
-            RepeatButton(builder, gui + "/TapVolume_Side/arrow_up", 1.5f, 2f, MetronomGUIController.SliderValuesTypes.tempo, MetronomGUIController.Directions.up);
-            RepeatButton(builder, gui + "/TapVolume_Side/arrow_down", -1.5f, 2f, MetronomGUIController.SliderValuesTypes.tempo, MetronomGUIController.Directions.down);
+            RepeatButton(builder, gui + "/TapVolume_Side/arrow_up", 2.3f, 2f, MetronomGUIController.SliderValuesTypes.tempo, MetronomGUIController.Directions.up);
+            RepeatButton(builder, gui + "/TapVolume_Side/arrow_down", -2.3f, 2f, MetronomGUIController.SliderValuesTypes.tempo, MetronomGUIController.Directions.down);
             builder.Button<UIButtonClick>(gui + "/TapVolume_Side/tap_button", 0, 0, 2f, 1.2f);
             Slider volume = builder.Slider(gui + "/TapVolume_Side/SliderVolume", 0, -2f, 0, 1, false);
             volume.onValueChanged.AddListener(delegate { controller.SliderVolumeChange(); });
-            RepeatButton(builder, gui + "/TapVolume_Side/plus", 1.5f, -2f, MetronomGUIController.SliderValuesTypes.volume, MetronomGUIController.Directions.up);
-            RepeatButton(builder, gui + "/TapVolume_Side/minus", -1.5f, -2f, MetronomGUIController.SliderValuesTypes.volume, MetronomGUIController.Directions.down);
+            RepeatButton(builder, gui + "/TapVolume_Side/plus", 2.3f, -2f, MetronomGUIController.SliderValuesTypes.volume, MetronomGUIController.Directions.up);
+            RepeatButton(builder, gui + "/TapVolume_Side/minus", -2.3f, -2f, MetronomGUIController.SliderValuesTypes.volume, MetronomGUIController.Directions.down);
         }
 
         static void RepeatButton(SceneBuilder builder, string path, float x, float y, MetronomGUIController.SliderValuesTypes type, MetronomGUIController.Directions direction)

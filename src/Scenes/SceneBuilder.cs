@@ -87,6 +87,7 @@ namespace Torvotor.Scenes
         public Slider Slider(string path, float x, float y, float min, float max, bool wholeNumbers)
         {
             Slider slider = Add(path, x, y, typeof(Slider)).GetComponent<Slider>();
+            slider.size = new Vector2(3f, 0.5f);
             slider.minValue = min;
             slider.maxValue = max;
             slider.wholeNumbers = wholeNumbers;

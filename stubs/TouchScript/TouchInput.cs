@@ -1,5 +1,6 @@
 // Stand-in for TouchScript's touch input: the host feeds fingers down, moves and lifts in screen pixels; each touch
-// goes to the gestures on the topmost collider under it and on that collider's parents.
+// goes to the gestures on the topmost collider under it and on that collider's parents, unless it lands on a UI
+// slider, which takes it as Unity's event system does.
 using System.Collections.Generic;
 using TouchScript.Gestures;
 using TouchScript.Hit;
@@ -58,6 +59,7 @@ namespace TouchScript
         public const float MoveThreshold = 5f;
 
         private static readonly Dictionary<int, TouchPoint> touches = new Dictionary<int, TouchPoint>();
+        private static int sliderTouch = -1;
 
         /// <summary>
         /// Finger id goes down at a screen position.
@@ -69,6 +71,11 @@ namespace TouchScript
                 End(id);
             }
             Input.mousePosition = new Vector3(screenPosition.x, screenPosition.y, 0f);
+            if (Camera.main != null && UnityEngine.UI.Slider.PointerDown(Camera.main.ScreenToWorldPoint(screenPosition)))
+            {
+                sliderTouch = id;
+                return;
+            }
 
             TouchPoint touch = new TouchPoint(screenPosition);
             touches[id] = touch;
@@ -92,6 +99,11 @@ namespace TouchScript
         public static void Move(int id, Vector2 screenPosition)
         {
             Input.mousePosition = new Vector3(screenPosition.x, screenPosition.y, 0f);
+            if (id == sliderTouch && Camera.main != null)
+            {
+                UnityEngine.UI.Slider.PointerMove(Camera.main.ScreenToWorldPoint(screenPosition));
+                return;
+            }
 
             TouchPoint touch;
             if (!touches.TryGetValue(id, out touch))
@@ -119,6 +131,12 @@ namespace TouchScript
         /// </summary>
         public static void End(int id)
         {
+            if (id == sliderTouch)
+            {
+                UnityEngine.UI.Slider.PointerUp();
+                sliderTouch = -1;
+                return;
+            }
             TouchPoint touch;
             if (!touches.TryGetValue(id, out touch))
             {

@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.UI components (nothing is drawn): Graphic, Text and Image keep their content and
-// colour; Slider keeps a clamped value and raises onValueChanged when it changes.
+// colour; Slider keeps a clamped value and raises onValueChanged when it changes, and can be dragged by the host's
+// touches (Unity's event system) along its track.
 using System;
 using UnityEngine.Events;
 
@@ -58,6 +59,55 @@ namespace UnityEngine.UI
         private float m_Value;
         [SerializeField]
         private SliderEvent m_OnValueChanged = new SliderEvent();
+
+        // Stand-in-only: the track's size in world units (Unity's RectTransform), centred on the slider.
+        public Vector2 size;
+
+        private static Slider dragged;
+
+        /// <summary>
+        /// Stand-in-only, for the host's touch input: a finger going down on a visible slider's track takes that
+        /// slider and sets its value from where the finger lies along the track; false when no slider is there.
+        /// </summary>
+        public static bool PointerDown(Vector2 worldPoint)
+        {
+            dragged = null;
+            foreach (Slider slider in Object.FindObjectsOfType<Slider>())
+            {
+                Vector3 half = Vector3.Scale(slider.size, slider.transform.lossyScale) / 2f;
+                Vector3 centre = slider.transform.position;
+                if (slider.isActiveAndEnabled && Mathf.Abs(worldPoint.x - centre.x) <= half.x && Mathf.Abs(worldPoint.y - centre.y) <= half.y)
+                {
+                    dragged = slider;
+                }
+            }
+            return PointerMove(worldPoint);
+        }
+
+        /// <summary>
+        /// Stand-in-only: the finger that took a slider moves; false when no slider was taken.
+        /// </summary>
+        public static bool PointerMove(Vector2 worldPoint)
+        {
+            if (dragged == null)
+            {
+                return false;
+            }
+            float width = dragged.size.x * dragged.transform.lossyScale.x;
+            float along = Mathf.Clamp01((worldPoint.x - dragged.transform.position.x) / width + 0.5f);
+            dragged.value = dragged.m_MinValue + (dragged.m_MaxValue - dragged.m_MinValue) * along;
+            return true;
+        }
+
+        /// <summary>
+        /// Stand-in-only: the finger is lifted; false when no slider was taken.
+        /// </summary>
+        public static bool PointerUp()
+        {
+            bool taken = dragged != null;
+            dragged = null;
+            return taken;
+        }
 
         public SliderEvent onValueChanged
         {
