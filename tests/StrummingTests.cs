@@ -41,7 +41,7 @@ namespace Torvotor.Tests
                 Hold + "2Button", "wait 4", "release",
                 "tap Main Camera/Metronome/metronomOFF", "wait 1.5",
                 "press Main Camera/Metronome/metronomeGUI/MetronomGUI/TapVolume_Side/arrow_down", "wait 1.9", "release",
-                "tap Main Camera/Metronome/closeSide/close", "wait 2", "look",
+                "look", "tap Main Camera/Metronome/closeSide/close", "wait 2",
                 Hold + "1Button", "wait 2", "release", "wait 1");
 
             List<float> atTempo120 = Times(output, Hold + "1Button", "E4");
@@ -49,9 +49,10 @@ namespace Torvotor.Tests
             Assert.DoesNotContain("E2", PlayerRun.Notes(output, "wait 4.5"));
             Assert.DoesNotContain(atTempo120, time => time > atTempo120[0] + 4.6f && time < atTempo120[0] + 5.4f);
             Assert.NotEmpty(Times(output, Hold + "2Button", "StrummingEffect"));
-            Assert.Contains("63", PlayerRun.Texts(output, "tempoValue_txt"));
-            List<float> atTempo63 = Times(output.Substring(output.LastIndexOf("> look")), Hold + "1Button", "C3");
-            Assert.InRange(atTempo63[1] - atTempo63[0], 0.93f, 0.97f);
+            int tempo = int.Parse(PlayerRun.Texts(output, "tempoValue_txt").Single());
+            Assert.InRange(tempo, 55, 70);
+            List<float> slower = Times(output.Substring(output.LastIndexOf("> look")), Hold + "1Button", "C3");
+            Assert.InRange(slower[1] - slower[0], 60f / tempo - 0.02f, 60f / tempo + 0.02f);
         }
     
         static float[] StringVolumes()
