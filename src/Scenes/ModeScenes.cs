@@ -142,6 +142,7 @@ namespace Torvotor.Scenes
             guitarModel.fretNameInfo = Resources.Load<FretNameInfo>("FretNameInfo");
             guitarModel.messageInfo = Resources.Load<UIMessage>("UIMessage");
             guitarModel.guitarName = Localized("Guitar name");
+            builder.Add("GuitarModel/GuitarSparkles", 0, 0, typeof(ParticleSystem), typeof(FxManager)).GetComponent<FxManager>().fxType = FxSettingsManager.FxTypes.Guitar;
             return guitarModel;
         }
 
@@ -151,6 +152,7 @@ namespace Torvotor.Scenes
         static void GUI(SceneBuilder builder, Type guiManager, params string[] extraMenuItems)
         {
             builder.Add("Main Camera/GUI", 0, 0, 90f, guiManager);
+            builder.Add("Main Camera/GUI/GuiSparkles", 0, 0, typeof(ParticleSystem), typeof(FxManager)).GetComponent<FxManager>().fxType = FxSettingsManager.FxTypes.Gui;
             builder.Add("Main Camera/GUI/DownMenu", -9.2f, 5f);
             SceneBuilder.Animate(builder.Get<Transform>("Main Camera/GUI/DownMenu").gameObject, "DownMenuOpen");
             builder.Button<UIDownMenuButton>("Main Camera/GUI/DownMenu/DownMenuButton", 0, 0).buttonClickAction = GUIModel.GuiActions.DownMenuButton;
