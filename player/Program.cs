@@ -46,6 +46,7 @@ namespace Torvotor.Player
                 Console.WriteLine("> " + line.Trim());
                 Run(delegate { Command(words); });
             }
+            Run(Engine.Shutdown);
             return 0;
         }
 

@@ -135,6 +135,11 @@ namespace Torvotor.Guitar
             LoadLastOpenModeScene(false);
         }
 
+        private void OnApplicationQuit()
+        {
+            SaveSettings();
+        }
+
         private void OnLevelWasLoaded(int level)
         {
             if (loadingScreen != null && loadingScreen.gameObject.activeSelf)

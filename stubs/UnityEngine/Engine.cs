@@ -127,6 +127,25 @@ namespace UnityEngine
 
         #region Frames
 
+        /// <summary>
+        /// The host ends the program (the user leaves the game): active behaviours get OnApplicationQuit, and
+        /// PlayerPrefs are written, as Unity does when an application quits.
+        /// </summary>
+        public static void Shutdown()
+        {
+            foreach (GameObject root in roots.ToArray())
+            {
+                foreach (MonoBehaviour b in root.GetComponentsInChildren<MonoBehaviour>())
+                {
+                    if (b.awakeDone && !b.isDestroyed)
+                    {
+                        Send(b, "OnApplicationQuit");
+                    }
+                }
+            }
+            PlayerPrefs.Save();
+        }
+
         public static void Step()
         {
             FrameCount++;
