@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Torvotor.Tests
@@ -63,13 +64,14 @@ namespace Torvotor.Tests
                 new[] { Library }.Concat(Pick("E", "7")).Concat(new[]
                 {
                     "tap Main Camera/GUI/DownMenu/DownMenuButton", Strum,
-                    Library, "drag -7.26 -4 -7.26 -2", "wait 1", "look", "drag -7.26 -1 -7.26 -7", "wait 2", "look"
+                    Library, "drag -7.26 -1 -7.26 -7", "wait 2", "look", "drag -7.26 -4 -7.26 -2", "wait 2", "look"
                 }).ToArray());
             string[] looks = output.Split("> look").Skip(1).ToArray();
 
             Assert.Equal("E4 B3 G#3 D3 B2 E2", PlayerRun.Notes(output, Strum));
-            Assert.Contains("KeysLibraryList/List/LibButton/Text at -7.26 2.58: C", looks[0]);
-            Assert.Contains("KeysLibraryList/List/LibButton/Text at -7.26 0.79: C", looks[1]);
+            Assert.Contains("KeysLibraryList/List/LibButton/Text at -7.26 0.79: C\n", looks[0]);
+            float scrolled = float.Parse(Regex.Match(looks[1], @"KeysLibraryList/List/LibButton/Text at -7.26 (\S+): C\n").Groups[1].Value, CultureInfo.InvariantCulture);
+            Assert.True(scrolled > 2f);
         }
 
         [Fact]

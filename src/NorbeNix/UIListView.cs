@@ -101,7 +101,8 @@ namespace Torvotor.NorbeNix
 
 			pressGesture.IgnoreChildren = true;
 
-			releaseGesture.IgnoreChildren = true;
+			// the list must hear a release that began on one of its buttons: their colliders are off while it is dragged
+			releaseGesture.IgnoreChildren = false;
 
 
 		}
