@@ -1,7 +1,5 @@
-using System;
-using System.IO;
-using System.Xml.Serialization;
 using Torvotor.Guitar;
+using Torvotor.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -56,18 +54,12 @@ public class MetronomeManagerScript : MonoBehaviour
 
     public void SaveSettings()
     {
-        XmlSerializer serializer = new XmlSerializer(typeof(MetronomeSettings));
-        using (StringWriter writer = new StringWriter())
-        {
-            serializer.Serialize(writer, settings);
-            PlayerPrefs.SetString(SettingsKey, writer.ToString());
-        }
+        PlayerPrefsXml.Save(SettingsKey, settings);
         if (settings.chordMode)
         {
             // in the chord mode the metronome's tempo is the game's
             GameManager.Instance.SaveSettings();
         }
-        PlayerPrefs.Save();
     }
 
     /// <summary>
@@ -94,26 +86,6 @@ public class MetronomeManagerScript : MonoBehaviour
 
     private static MetronomeSettings LoadSettings()
     {
-        MetronomeSettings loaded = null;
-        if (PlayerPrefs.HasKey(SettingsKey))
-        {
-            try
-            {
-                XmlSerializer serializer = new XmlSerializer(typeof(MetronomeSettings));
-                using (StringReader reader = new StringReader(PlayerPrefs.GetString(SettingsKey)))
-                {
-                    loaded = serializer.Deserialize(reader) as MetronomeSettings;
-                }
-            }
-            catch (Exception)
-            {
-                loaded = null;
-            }
-        }
-        if (loaded == null)
-        {
-            loaded = new MetronomeSettings();
-        }
-        return loaded;
+        return PlayerPrefsXml.Load<MetronomeSettings>(SettingsKey) ?? new MetronomeSettings();
     }
 }

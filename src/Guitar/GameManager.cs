@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using System.Xml.Serialization;
 using Torvotor.NorbeNix;
 using Torvotor.Utils;
 using UnityEngine;
@@ -212,37 +210,12 @@ namespace Torvotor.Guitar
 
         public void SaveSettings()
         {
-            XmlSerializer serializer = new XmlSerializer(typeof(Settings));
-            using (StringWriter writer = new StringWriter())
-            {
-                serializer.Serialize(writer, settings);
-                PlayerPrefs.SetString(SettingsKey, writer.ToString());
-            }
-            PlayerPrefs.Save();
+            PlayerPrefsXml.Save(SettingsKey, settings);
         }
 
         private void LoadSettings()
         {
-            settings = null;
-            if (PlayerPrefs.HasKey(SettingsKey))
-            {
-                try
-                {
-                    XmlSerializer serializer = new XmlSerializer(typeof(Settings));
-                    using (StringReader reader = new StringReader(PlayerPrefs.GetString(SettingsKey)))
-                    {
-                        settings = serializer.Deserialize(reader) as Settings;
-                    }
-                }
-                catch (Exception)
-                {
-                    settings = null;
-                }
-            }
-            if (settings == null)
-            {
-                settings = new Settings();
-            }
+            settings = PlayerPrefsXml.Load<Settings>(SettingsKey) ?? new Settings();
             if (settings.values == null || settings.values.Length != Enum.GetValues(typeof(Settings.SettingsValuesNames)).Length)
             {
                 settings.ResetSettings();

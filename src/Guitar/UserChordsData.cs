@@ -15,13 +15,7 @@ namespace Torvotor.Guitar
 		/// </summary>
 		public void SaveToPlayerPrefs(string key)
 		{
-			XmlSerializer serializer = new XmlSerializer(typeof(UserChordsData));
-			using (System.IO.StringWriter writer = new System.IO.StringWriter())
-			{
-				serializer.Serialize(writer, this);
-				UnityEngine.PlayerPrefs.SetString(key, writer.ToString());
-			}
-			UnityEngine.PlayerPrefs.Save();
+			Torvotor.Utils.PlayerPrefsXml.Save(key, this);
 		}
 
 		/// <summary>
@@ -29,22 +23,7 @@ namespace Torvotor.Guitar
 		/// </summary>
 		public static UserChordsData LoadFromPlayerPrefs(string key)
 		{
-			if (!UnityEngine.PlayerPrefs.HasKey(key))
-			{
-				return null;
-			}
-			try
-			{
-				XmlSerializer serializer = new XmlSerializer(typeof(UserChordsData));
-				using (System.IO.StringReader reader = new System.IO.StringReader(UnityEngine.PlayerPrefs.GetString(key)))
-				{
-					return serializer.Deserialize(reader) as UserChordsData;
-				}
-			}
-			catch (Exception)
-			{
-				return null;
-			}
+			return Torvotor.Utils.PlayerPrefsXml.Load<UserChordsData>(key);
 		}
     }
 

@@ -63,23 +63,26 @@ namespace Torvotor.Scenes
 
         static GameObject ExitPopUp()
         {
-            SceneBuilder builder = new SceneBuilder();
-            GameObject root = builder.Add("ExitPopUp", 0, 0, typeof(ExitPopUp));
-            builder.Label("ExitPopUp/Question", 0, 1.5f, "Do you want to quit?");
-            builder.LabelledButton<UIButtonPopUp>("ExitPopUp/Yes", -2f, 0, "Yes");
-            builder.LabelledButton<UIButtonPopUp>("ExitPopUp/No", 0, 0, "No");
-            builder.LabelledButton<UIButtonPopUp>("ExitPopUp/RateUs", 2f, 0, "Rate us");
-            return root;
+            return PopUp<ExitPopUp>("Do you want to quit?", "Yes", "Yes", "No", "No", "RateUs", "Rate us");
         }
 
         static GameObject RateUsPopUp()
         {
+            return PopUp<RateUsPopUp>("Do you like the game? Rate us!", "RateUsYes", "Rate now", "RateUsDont", "Never", "RateUsNo", "Later");
+        }
+
+        /// <summary>
+        /// A pop-up with a question and three buttons (names and titles given in pairs) that pass their names to it.
+        /// </summary>
+        static GameObject PopUp<T>(string question, params string[] buttons) where T : Component
+        {
             SceneBuilder builder = new SceneBuilder();
-            GameObject root = builder.Add("RateUsPopUp", 0, 0, typeof(RateUsPopUp));
-            builder.Label("RateUsPopUp/Question", 0, 1.5f, "Do you like the game? Rate us!");
-            builder.LabelledButton<UIButtonPopUp>("RateUsPopUp/RateUsYes", -2f, 0, "Rate now");
-            builder.LabelledButton<UIButtonPopUp>("RateUsPopUp/RateUsDont", 0, 0, "Never");
-            builder.LabelledButton<UIButtonPopUp>("RateUsPopUp/RateUsNo", 2f, 0, "Later");
+            GameObject root = builder.Add(typeof(T).Name, 0, 0, typeof(T));
+            builder.Label(root.name + "/Question", 0, 1.5f, question);
+            for (int i = 0; i < buttons.Length; i += 2)
+            {
+                builder.LabelledButton<UIButtonPopUp>(root.name + "/" + buttons[i], -2f + i, 0, buttons[i + 1]);
+            }
             return root;
         }
 
