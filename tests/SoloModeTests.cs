@@ -99,3 +99,49 @@ namespace Torvotor.Tests
         }
     }
 }
+
+namespace Torvotor.Tests
+{
+    using System.Collections.Generic;
+    using Torvotor.Guitar;
+    using UnityEngine;
+
+    /// <summary>
+    /// What the solo mode does that no line shows: its sound package and the camera's moving events.
+    /// </summary>
+    [Collection("Engine")]
+    public class SoloModeStateTests
+    {
+        readonly GameFixture game;
+
+        public SoloModeStateTests(GameFixture game)
+        {
+            this.game = game;
+            Engine.PlayerPrefsPath = game.Prefs;
+        }
+
+        [Fact]
+        public void SoloModeLoadsTheSettingsSoundPackageAndTheCameraTellsTheStringsItMoves()
+        {
+            List<string> events = new List<string>();
+            SoloModeCamera.CameraMoving started = () => events.Add("start");
+            SoloModeCamera.CameraMoving stopped = () => events.Add("stop");
+            GameManager.Instance.LoadScene(GameManager.Scenes.SoloModeScene, true);
+            Engine.Run(1f);
+            GuitarAudioManager.GuitarSoundsPackage package = GameManager.Instance.GuitarAudioManager.ActiveSoundsPackage;
+            SoloModeCamera.OnCameraStartMoving += started;
+            SoloModeCamera.OnCameraStopMoving += stopped;
+            game.Press("Main Camera/GUI/MoveCameraRightButton");
+            game.Release();
+            Engine.Run(1f);
+            SoloModeCamera.OnCameraStartMoving -= started;
+            SoloModeCamera.OnCameraStopMoving -= stopped;
+            GameManager.Instance.LoadScene(GameManager.Scenes.ChordModeScene, true);
+            Engine.Run(1f);
+
+            Assert.Equal(GuitarAudioManager.GuitarSoundsPackage.FUZZ, package);
+            Assert.Equal(new[] { "start", "stop" }, events);
+            Assert.Equal(GuitarAudioManager.GuitarSoundsPackage.LIGHT, GameManager.Instance.GuitarAudioManager.ActiveSoundsPackage);
+        }
+    }
+}
