@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -44,15 +45,26 @@ namespace Torvotor.Tests
         }
 
         [Fact]
-        public void PlayClicksEveryBeatWithTheBarsAccentsAndStopSilencesIt()
+        public void PlayClicksEveryBeatWithTheBarsAccentsAndStopSilencesItAndATempoChangeReloadsIt()
         {
-            string output = new PlayerRun().Play(Open, "wait 1.5", Play, "wait 2.2", Play, "wait 1");
+            string output = new PlayerRun().Play(
+                Open, "wait 1.5", Play, "wait 2.2", Play, "wait 1", Play, "wait 0.7", "drag 5 -0.2 6 -0.2", "wait 1.2", Play, "wait 1");
 
             string[] clicks = Clicks(output, Play);
-            Assert.Equal(new[] { "AkcentMClass", "ClassMet", "AkcentSClass", "ClassMet", "AkcentMClass" }, clicks.Select(click => click.Split('@')[0]));
+            Assert.Equal(new[] { "AkcentMClass", "ClassMet", "AkcentSClass", "ClassMet", "AkcentMClass" }, clicks.Take(5).Select(click => click.Split('@')[0]));
+            Assert.All(Gaps(clicks.Take(5)), gap => Assert.InRange(gap, 0.48f, 0.52f));
+            Assert.Contains("stop: MetronomAudioSource8", output.Substring(0, output.IndexOf("> wait 1\n")));
+            string stopped = output.Substring(output.IndexOf("> wait 1\n"));
+            Assert.DoesNotContain("sound:", stopped.Substring(0, stopped.IndexOf("\n> ")));
+            Assert.Contains("stop: MetronomAudioSource1", output.Substring(output.IndexOf("> drag")));
+            Assert.All(Gaps(Clicks(output, "wait 1.2")), gap => Assert.InRange(gap, 0.23f, 0.27f));
+            Assert.DoesNotContain("sound:", output.Substring(output.LastIndexOf("> wait 1\n")));
+        }
+
+        static float[] Gaps(IEnumerable<string> clicks)
+        {
             float[] times = clicks.Select(click => float.Parse(click.Split('@')[1], CultureInfo.InvariantCulture)).ToArray();
-            Assert.All(times.Skip(1).Zip(times, (later, earlier) => later - earlier), gap => Assert.InRange(gap, 0.48f, 0.52f));
-            Assert.Contains("stop: MetronomAudioSource8", output);
+            return times.Skip(1).Zip(times, (later, earlier) => later - earlier).ToArray();
         }
 
         [Fact]
