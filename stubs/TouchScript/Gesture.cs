@@ -25,7 +25,6 @@ namespace TouchScript.Gestures
         /// </summary>
         public bool CombineTouches
         {
-            get { return combineTouches; }
             set { combineTouches = value; }
         }
 

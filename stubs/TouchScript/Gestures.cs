@@ -79,35 +79,10 @@ namespace TouchScript.Gestures
     }
 
     /// <summary>
-    /// Tapped when the gesture's last touch is lifted and none of its touches moved farther than
-    /// TouchInput.MoveThreshold.
+    /// Only named by the game (the type of a field it never fills), so it recognises nothing.
     /// </summary>
     public class TapGesture : Gesture
     {
-        private bool moved;
-
-        public event EventHandler<EventArgs> Tapped;
-
-        internal override void OnFirstTouchBegan()
-        {
-            moved = false;
-        }
-
-        internal override void OnTouchMoved(TouchPoint touch)
-        {
-            if (touch.Moved)
-            {
-                moved = true;
-            }
-        }
-
-        internal override void OnLastTouchEnding()
-        {
-            if (!moved && Tapped != null)
-            {
-                Tapped(this, EventArgs.Empty);
-            }
-        }
     }
 }
 

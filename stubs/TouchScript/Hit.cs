@@ -20,8 +20,6 @@ namespace TouchScript.Hit
         /// The world point under the finger.
         /// </summary>
         Vector2 Point { get; }
-
-        Collider2D Collider2D { get; }
     }
 
     internal sealed class TouchHit2D : ITouchHit2D
@@ -29,13 +27,10 @@ namespace TouchScript.Hit
         public TouchHit2D(Vector2 point, Collider2D collider)
         {
             Point = point;
-            Collider2D = collider;
             Transform = collider.transform;
         }
 
         public Vector2 Point { get; private set; }
-
-        public Collider2D Collider2D { get; private set; }
 
         public Transform Transform { get; private set; }
     }

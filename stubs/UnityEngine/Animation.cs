@@ -114,21 +114,6 @@ namespace UnityEngine
             States.Add(new AnimationState(clip, newName));
         }
 
-        public bool isPlaying
-        {
-            get
-            {
-                foreach (AnimationState s in States)
-                {
-                    if (s.playing)
-                    {
-                        return true;
-                    }
-                }
-                return false;
-            }
-        }
-
         public bool Play()
         {
             return Play(PlayMode.StopSameLayer);

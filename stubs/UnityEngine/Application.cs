@@ -51,17 +51,6 @@ namespace UnityEngine
             Engine.RequestLoad(name);
         }
 
-        public static void LoadLevel(int index)
-        {
-            string name = Engine.SceneName(index);
-            if (name == null)
-            {
-                Debug.LogError("Scene with build index " + index + " couldn't be loaded because it has not been registered");
-                return;
-            }
-            Engine.RequestLoad(name);
-        }
-
         public static void OpenURL(string url)
         {
             Engine.Log("open: " + url);
@@ -82,29 +71,14 @@ namespace UnityEngine
             Engine.Log(Text(message));
         }
 
-        public static void Log(object message, Object context)
-        {
-            Log(message);
-        }
-
         public static void LogWarning(object message)
         {
             Engine.Log("warning: " + Text(message));
         }
 
-        public static void LogWarning(object message, Object context)
-        {
-            LogWarning(message);
-        }
-
         public static void LogError(object message)
         {
             Engine.Log("error: " + Text(message));
-        }
-
-        public static void LogError(object message, Object context)
-        {
-            LogError(message);
         }
 
         private static string Text(object message)

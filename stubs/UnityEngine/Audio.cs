@@ -40,10 +40,6 @@ namespace UnityEngine
         [SerializeField]
         private float m_Pitch = 1f;
         [SerializeField]
-        private bool m_Loop;
-        [SerializeField]
-        private bool m_PlayOnAwake = true;
-        [SerializeField]
         private AudioMixerGroup m_OutputAudioMixerGroup;
 
         private enum State
@@ -71,7 +67,6 @@ namespace UnityEngine
         // A sounding source whose pitch changes (a bend) is heard changing: reported as a line.
         public float pitch
         {
-            get { return m_Pitch; }
             set
             {
                 if (Mathf.Abs(value - m_Pitch) >= 0.005f && isPlaying && state == State.Sounding)
@@ -82,21 +77,8 @@ namespace UnityEngine
             }
         }
 
-        public bool loop
-        {
-            get { return m_Loop; }
-            set { m_Loop = value; }
-        }
-
-        public bool playOnAwake
-        {
-            get { return m_PlayOnAwake; }
-            set { m_PlayOnAwake = value; }
-        }
-
         public AudioMixerGroup outputAudioMixerGroup
         {
-            get { return m_OutputAudioMixerGroup; }
             set { m_OutputAudioMixerGroup = value; }
         }
 
@@ -105,7 +87,7 @@ namespace UnityEngine
         {
             get
             {
-                if (state == State.Sounding && !m_Loop && m_Pitch != 0f && m_Clip != null &&
+                if (state == State.Sounding && m_Pitch != 0f && m_Clip != null &&
                     Engine.Now >= startTime + m_Clip.length / Mathf.Abs(m_Pitch) - 1e-9)
                 {
                     state = State.Stopped;
@@ -173,7 +155,7 @@ namespace UnityEngine
 
         internal override void EngineEnable()
         {
-            if (m_PlayOnAwake && m_Clip != null)
+            if (m_Clip != null)
             {
                 Play();
             }

@@ -36,7 +36,7 @@ namespace UnityEngine.Audio
             if (!groups.TryGetValue(subPath, out group))
             {
                 string[] parts = subPath.Split('/');
-                group = new AudioMixerGroup(this, parts[parts.Length - 1]);
+                group = new AudioMixerGroup(parts[parts.Length - 1]);
                 groups[subPath] = group;
             }
             return new[] { group };
@@ -45,12 +45,9 @@ namespace UnityEngine.Audio
 
     public class AudioMixerGroup : Object
     {
-        internal AudioMixerGroup(AudioMixer mixer, string name)
+        internal AudioMixerGroup(string name)
         {
-            audioMixer = mixer;
             this.name = name;
         }
-
-        public AudioMixer audioMixer { get; private set; }
     }
 }

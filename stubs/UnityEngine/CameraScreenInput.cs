@@ -36,16 +36,8 @@ namespace UnityEngine
             get { return screenHeight; }
         }
 
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            screenWidth = width;
-            screenHeight = height;
-        }
-
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
 
-        public static bool autorotateToPortrait { get; set; } = true;
-        public static bool autorotateToPortraitUpsideDown { get; set; } = true;
         public static bool autorotateToLandscapeLeft { get; set; } = true;
         public static bool autorotateToLandscapeRight { get; set; } = true;
     }
@@ -70,7 +62,6 @@ namespace UnityEngine
 
         public bool orthographic
         {
-            get { return m_Orthographic; }
             set { m_Orthographic = value; }
         }
 

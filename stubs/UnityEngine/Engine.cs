@@ -39,7 +39,7 @@ namespace UnityEngine
         public static string PlayerPrefsPath { get; set; } = Path.Combine(
             UserDataFolder(), "Guitar", "PlayerPrefs.xml");
 
-        public static string ResourcesPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
+        public static string ResourcesPath { get; } = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         // Frames run so far and the simulated game time in seconds.
         internal static int FrameCount { get; private set; }
@@ -84,11 +84,6 @@ namespace UnityEngine
         internal static int SceneIndex(string name)
         {
             return sceneNames.IndexOf(name);
-        }
-
-        internal static string SceneName(int index)
-        {
-            return index >= 0 && index < sceneNames.Count ? sceneNames[index] : null;
         }
 
         #endregion
@@ -419,11 +414,6 @@ namespace UnityEngine
         internal static void RemoveRoot(GameObject go)
         {
             roots.Remove(go);
-        }
-
-        internal static int RootIndex(GameObject go)
-        {
-            return Math.Max(0, roots.IndexOf(go));
         }
 
         internal static void SetRootIndex(GameObject go, int index)

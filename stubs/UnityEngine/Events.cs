@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Events: UnityAction delegates and UnityEvent / UnityEvent<T> listener lists.
+// Stand-in for Unity's UnityEngine.Events: UnityAction<T> delegates and UnityEvent<T> listener lists.
 // Instantiate copies an event with its listeners, re-pointed at the copies of objects inside the copied tree
 // (standing in for the inspector-wired listeners Unity would copy).
 using System;
@@ -6,8 +6,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-
     public delegate void UnityAction<T0>(T0 arg0);
 
     [Serializable]
@@ -23,15 +21,6 @@ namespace UnityEngine.Events
             }
         }
 
-        protected void Remove(Delegate listener)
-        {
-            int i = listeners.LastIndexOf(listener);
-            if (i >= 0)
-            {
-                listeners.RemoveAt(i);
-            }
-        }
-
         internal UnityEventBase CopyFor(Dictionary<UnityEngine.Object, UnityEngine.Object> map)
         {
             UnityEventBase copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
@@ -44,38 +33,11 @@ namespace UnityEngine.Events
     }
 
     [Serializable]
-    public class UnityEvent : UnityEventBase
-    {
-        public void AddListener(UnityAction call)
-        {
-            Add(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            Remove(call);
-        }
-
-        public void Invoke()
-        {
-            foreach (Delegate d in listeners.ToArray())
-            {
-                ((UnityAction)d)();
-            }
-        }
-    }
-
-    [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call)
         {
             Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            Remove(call);
         }
 
         public void Invoke(T0 arg0)

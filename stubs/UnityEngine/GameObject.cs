@@ -25,14 +25,6 @@ namespace UnityEngine
             Engine.AddRoot(this);
         }
 
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type t in components)
-            {
-                AddComponent(t);
-            }
-        }
-
         public Transform transform
         {
             get { return ownTransform; }
@@ -156,11 +148,6 @@ namespace UnityEngine
             return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
         }
 
-        public Component GetComponentInChildren(Type type)
-        {
-            return GetComponentInChildren(type, false);
-        }
-
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             List<Component> found = new List<Component>();
@@ -177,13 +164,6 @@ namespace UnityEngine
         {
             List<T> found = new List<T>();
             Collect(this, typeof(T), true, includeInactive, found);
-            return found.ToArray();
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            List<Component> found = new List<Component>();
-            Collect(this, type, true, includeInactive, found);
             return found.ToArray();
         }
 

@@ -25,14 +25,6 @@ namespace UnityEngine
             Coroutines.Stop(this, routine);
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null && routine.owner == this)
-            {
-                Coroutines.Stop(routine);
-            }
-        }
-
         public void StopAllCoroutines()
         {
             Coroutines.StopAll(this);

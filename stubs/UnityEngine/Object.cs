@@ -83,22 +83,12 @@ namespace UnityEngine
 
         #region Instantiate
 
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Instantiate(original, null);
-        }
-
-        // The rotation is not used: the stand-in has no rotation maths.
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Cloner.Instantiate(original, position);
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)Cloner.Instantiate(original, null);
         }
 
+        // The rotation is not used: the stand-in has no rotation maths.
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)Cloner.Instantiate(original, position);

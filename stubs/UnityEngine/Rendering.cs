@@ -43,15 +43,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         [SerializeField]
-        private bool m_Enabled = true;
-        [SerializeField]
         private Material m_Material;
-
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set { m_Enabled = value; }
-        }
 
         public Material material
         {
@@ -128,11 +120,6 @@ namespace UnityEngine
                 m_Positions[index] = position;
             }
         }
-
-        public Vector3 GetPosition(int index)
-        {
-            return index >= 0 && index < m_Positions.Count ? m_Positions[index] : Vector3.zero;
-        }
     }
 
     public class ParticleSystem : Component
@@ -148,7 +135,6 @@ namespace UnityEngine
 
         public float emissionRate
         {
-            get { return m_EmissionRate; }
             set { m_EmissionRate = value; }
         }
 

@@ -204,12 +204,6 @@ namespace UnityEngine
             get { return parentTransform != null ? parentTransform.children : null; }
         }
 
-        public int GetSiblingIndex()
-        {
-            List<Transform> siblings = Siblings;
-            return siblings != null ? siblings.IndexOf(this) : Engine.RootIndex(gameObject);
-        }
-
         public void SetSiblingIndex(int index)
         {
             List<Transform> siblings = Siblings;

@@ -112,12 +112,10 @@ namespace UnityEngine.UI
         public SliderEvent onValueChanged
         {
             get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
 
         public float minValue
         {
-            get { return m_MinValue; }
             set
             {
                 m_MinValue = value;
@@ -127,7 +125,6 @@ namespace UnityEngine.UI
 
         public float maxValue
         {
-            get { return m_MaxValue; }
             set
             {
                 m_MaxValue = value;
@@ -137,7 +134,6 @@ namespace UnityEngine.UI
 
         public bool wholeNumbers
         {
-            get { return m_WholeNumbers; }
             set
             {
                 m_WholeNumbers = value;
