@@ -14,7 +14,15 @@ namespace Torvotor.Tests
     /// </summary>
     public class PlayerRun
     {
-        public string Prefs = Path.Combine(Path.GetTempPath(), "guitar-test-" + Guid.NewGuid().ToString("N") + ".xml");
+        // the runs' PlayerPrefs files, removed when the tests end
+        static readonly string Folder = Directory.CreateTempSubdirectory("guitar-tests-").FullName;
+
+        public readonly string Prefs = Path.Combine(Folder, Guid.NewGuid().ToString("N") + ".xml");
+
+        static PlayerRun()
+        {
+            AppDomain.CurrentDomain.ProcessExit += delegate { Directory.Delete(Folder, true); };
+        }
 
         public string Play(params string[] commands)
         {
