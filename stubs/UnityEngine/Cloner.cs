@@ -93,7 +93,8 @@ namespace UnityEngine
             return clone.Invoke(source, null);
         }
 
-        // Copies the serialized fields of a component (its class and every base class up to Component).
+        // Copies the serialized fields of a component or a [Serializable] object (its class and every base class, up to
+        // Component for a component).
         private static void CopyFields(object source, object target, Dictionary<Object, Object> map)
         {
             for (Type t = source.GetType(); t != null && t != typeof(Component) && t != typeof(object); t = t.BaseType)
@@ -198,7 +199,7 @@ namespace UnityEngine
                     value = NewInstance(declared);
                 }
                 copy = NewInstance(value.GetType());
-                CopyRecordFields(value, copy, map);
+                CopyFields(value, copy, map);
                 return true;
             }
             return false;
@@ -223,26 +224,6 @@ namespace UnityEngine
             ConstructorInfo ctor = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
                 null, Type.EmptyTypes, null);
             return ctor != null ? ctor.Invoke(null) : RuntimeHelpers.GetUninitializedObject(t);
-        }
-
-        private static void CopyRecordFields(object source, object target, Dictionary<Object, Object> map)
-        {
-            for (Type t = source.GetType(); t != null && t != typeof(object); t = t.BaseType)
-            {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public |
-                                                    BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (!IsSerialized(f))
-                    {
-                        continue;
-                    }
-                    object value;
-                    if (TryCopyValue(f.GetValue(source), f.FieldType, map, out value))
-                    {
-                        f.SetValue(target, value);
-                    }
-                }
-            }
         }
 
         #endregion
