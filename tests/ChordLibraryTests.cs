@@ -47,7 +47,7 @@ namespace Torvotor.Tests
                 "tap ChordsPanel/ChordButton4", Library, "look", Add, "key escape", "look",
                 Library, "tap Main Camera/GUI/DownMenu/DownMenuButton", "look",
                 Library, "tap Main Camera/GUI/DownMenu/Settings", "wait 1", "look");
-            string[] looks = output.Split("> look").Skip(1).ToArray();
+            string[] looks = PlayerRun.Looks(output);
 
             Assert.Equal(KeyNotes, PlayerRun.Texts(looks[0], "KeysLibraryList"));
             Assert.Contains("This chord is already on your list.", PlayerRun.Texts(output, "UIMessaneInfo"));
@@ -66,7 +66,7 @@ namespace Torvotor.Tests
                     "tap Main Camera/GUI/DownMenu/DownMenuButton", Strum,
                     Library, "drag -7.26 -1 -7.26 -7", "wait 2", "look", "drag -7.26 -4 -7.26 -2", "wait 2", "look"
                 }).ToArray());
-            string[] looks = output.Split("> look").Skip(1).ToArray();
+            string[] looks = PlayerRun.Looks(output);
 
             Assert.Equal("E4 B3 G#3 D3 B2 E2", PlayerRun.Notes(output, Strum));
             Assert.Contains("KeysLibraryList/List/LibButton/Text at -7.26 0.79: C\n", looks[0]);
@@ -104,7 +104,7 @@ namespace Torvotor.Tests
 
             List<string> messages = PlayerRun.Texts(added, "UIMessaneInfo");
             Assert.Equal(new[] { "Select a chord to delete first.", "This chord is already on your list.", "You can have at most 12 chords." }, messages.Distinct());
-            Assert.Equal(new[] { "G7", "F", "C", "E7", "Dm", "Am", "D#", "D#m", "D#7", "D#m7", "C#" }, PlayerRun.Texts(added.Split("> look")[2], "ChordsPanel/ChordButton"));
+            Assert.Equal(new[] { "G7", "F", "C", "E7", "Dm", "Am", "D#", "D#m", "D#7", "D#m7", "C#" }, PlayerRun.Texts(PlayerRun.Looks(added)[1], "ChordsPanel/ChordButton"));
             Assert.Equal(new[] { "G7", "F", "C", "E7", "Dm", "Am", "D#", "D#m", "D#7", "D#m7", "C#", "C#m" }, ChordButtons(added));
             Assert.Equal(ChordButtons(added), ChordButtons(restarted));
             Assert.Equal(new[] { "C#m" }, ChordButtons(deleted));

@@ -28,7 +28,7 @@ namespace Torvotor.Tests
 
         static string Texts(string output, int look, string path)
         {
-            return string.Join(" ", PlayerRun.Texts(output.Split("> look")[look], path));
+            return string.Join(" ", PlayerRun.Texts(PlayerRun.Looks(output)[look - 1], path));
         }
 
         [Fact]

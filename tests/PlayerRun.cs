@@ -54,6 +54,14 @@ namespace Torvotor.Tests
         }
 
         /// <summary>
+        /// What each look printed, up to the next look (or the end), in order.
+        /// </summary>
+        public static string[] Looks(string output)
+        {
+            return output.Split("> look").Skip(1).ToArray();
+        }
+
+        /// <summary>
         /// The texts that look printed on the objects whose path holds pathPart, in the order printed.
         /// </summary>
         public static List<string> Texts(string output, string pathPart)

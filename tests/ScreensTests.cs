@@ -81,7 +81,7 @@ namespace Torvotor.Tests
                 "key escape", "look", "tap Main Camera/Metronome/metronomOFF", "wait 1.5", "key escape", "wait 2", "look",
                 Menu + "Settings", "wait 1", "key escape", "wait 1.5", "look", "key escape", "look", "key escape", "look",
                 "key escape", "tap " + Exit + "RateUs", "tap " + Exit + "Yes", "look");
-            string[] looks = output.Split("> look").Skip(1).ToArray();
+            string[] looks = PlayerRun.Looks(output);
 
             Assert.Empty(PlayerRun.Texts(looks[0], "RateUsPopUp"));
             Assert.Empty(PlayerRun.Texts(looks[1], "MetronomGUI"));

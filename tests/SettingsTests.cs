@@ -12,11 +12,6 @@ namespace Torvotor.Tests
         const string Panel = "SettingsPanel(Clone)/";
         const string Strum = "drag -2 1.5 -2 -6";
 
-        static string[] Looks(string output)
-        {
-            return output.Split("> look").Skip(1).ToArray();
-        }
-
         [Fact]
         public void ThePanelSlidesInAndOutByItsButtonEscapeTheMenuButtonOrTheLibraryAndKeepsTheTempo()
         {
@@ -27,7 +22,7 @@ namespace Torvotor.Tests
                 Settings, "wait 1", "tap Main Camera/GUI/DownMenu/ChordsLibrary", "wait 1.5", "look",
                 "key escape", Settings, "wait 1", "drag 5 2.42 3.15 2.42", Settings, "wait 1.5",
                 "tap Main Camera/Metronome/metronomOFF", "wait 1.5", "look");
-            string[] looks = Looks(output);
+            string[] looks = PlayerRun.Looks(output);
 
             Assert.Contains(Panel + "SpecialEffects/Text at 5.28 -5.54: Special effects: All Enabled", looks[0]);
             Assert.All(looks.Skip(1), look => Assert.DoesNotContain(Panel, look));
@@ -50,7 +45,7 @@ namespace Torvotor.Tests
             string restarted = run.Play("tap -20 2");
 
             Assert.Contains("vibrate", chordMode.Substring(chordMode.IndexOf("> " + Strum)));
-            Assert.DoesNotContain("FretNameInfo", Looks(chordMode)[0]);
+            Assert.DoesNotContain("FretNameInfo", PlayerRun.Looks(chordMode)[0]);
             Assert.DoesNotContain("sound: Slide", chordMode.Substring(chordMode.IndexOf("> tap ChordsPanel")));
             Assert.Contains("error: nothing to touch at Main Camera/Metronome/metronomOFF", chordMode);
             Assert.Contains("> tap Main Camera/Metronome/metronomOFF\n  at", chordMode);
@@ -70,7 +65,7 @@ namespace Torvotor.Tests
             string restarted = run.Play(Settings, "wait 1", "look");
 
             Assert.Equal(new[] { "All Enabled", "Off", "Guitar On", "Gui On", "All Enabled" },
-                Looks(output).Select(look => PlayerRun.Texts(look, "SpecialEffects").Single().Replace("Special effects: ", "")));
+                PlayerRun.Looks(output).Select(look => PlayerRun.Texts(look, "SpecialEffects").Single().Replace("Special effects: ", "")));
             Assert.Equal(new[] { "Special effects: Off" }, PlayerRun.Texts(restarted, "SpecialEffects"));
         }
     }

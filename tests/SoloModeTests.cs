@@ -69,7 +69,7 @@ namespace Torvotor.Tests
                 "tap Main Camera/GUI/MoveCameraLeftButton", "tap Main Camera/GUI/MoveCameraLeftButton", "wait 1", "look",
                 "tap Main Camera/GUI/GuiState/ChangeSoloModeGUIStateButton", "wait 1", "look");
             string restarted = run.Play("look");
-            string[] looks = output.Split("> look").Skip(1).ToArray();
+            string[] looks = PlayerRun.Looks(output);
 
             Assert.Equal("-10.49 5.81", ButtonAt(looks[0]));
             Assert.Equal("-6.31 5.81", ButtonAt(looks[1]));
