@@ -24,35 +24,68 @@ namespace Torvotor.Tests
         }
 
         /// <summary>
-        /// The times of the sounds whose clip name starts with clip, from a command on.
+        /// The times of the sounds whose clip name starts with clip (on a source whose name starts with source), from a command on.
         /// </summary>
-        static List<float> Times(string output, string command, string clip)
+        static List<float> Times(string output, string command, string clip, string source = "")
         {
             string after = output.Substring(output.IndexOf("> " + command));
-            return Regex.Matches(after, @"^(\S+) sound: " + Regex.Escape(clip) + @"\S* on", RegexOptions.Multiline)
+            return Regex.Matches(after, @"^(\S+) sound: " + Regex.Escape(clip) + @"\S* on " + source, RegexOptions.Multiline)
                 .Select(match => float.Parse(match.Groups[1].Value, CultureInfo.InvariantCulture)).ToList();
+        }
+
+        /// <summary>
+        /// When each strum begins (its first string sound, over 0.1 s after the one before), from a command on.
+        /// </summary>
+        static List<float> Strums(string output, string command)
+        {
+            List<float> strums = new List<float>();
+            float last = float.MinValue;
+            foreach (float time in Times(output, command, "", "String"))
+            {
+                if (time - last > 0.1f)
+                {
+                    strums.Add(time);
+                }
+                last = time;
+            }
+            return strums;
+        }
+
+        /// <summary>
+        /// Pattern 1: strums a beat, then half a beat apart, over two measures of 4/4, then again from its start.
+        /// </summary>
+        static void AssertPattern1Timing(List<float> strums, float beat)
+        {
+            const float frame = 1 / 60f + 0.001f;
+            int repeat = strums.FindIndex(time => time > strums[0] + 8 * beat - frame);
+            Assert.InRange(strums[repeat] - strums[0], 8 * beat - frame, 8 * beat + frame);
+            foreach (int start in new[] { 0, repeat })
+            {
+                Assert.InRange(strums[start + 1] - strums[start], beat - frame, beat + frame);
+                Assert.InRange(strums[start + 2] - strums[start + 1], beat / 2 - frame, beat / 2 + frame);
+            }
         }
 
         [Fact]
         public void PatternsRepeatAtTheTempoUntilReleasedAndFollowTheMetronomeTempo()
         {
             string output = new PlayerRun().Play(
-                "tap ChordsPanel/ChordButton2", Hold + "1Button", "wait 4.5", "release", "wait 1",
-                Hold + "2Button", "wait 4", "release",
+                Hold + "1Button", "wait 4.9", "release", "wait 1",
+                "tap ChordsPanel/ChordButton2", Hold + "2Button", "wait 4.2", "release",
                 "tap Main Camera/Metronome/metronomOFF", "wait 1.5",
-                "press Main Camera/Metronome/metronomeGUI/MetronomGUI/TapVolume_Side/arrow_down", "wait 1.9", "release",
+                "press Main Camera/Metronome/metronomeGUI/MetronomGUI/TapVolume_Side/arrow_up", "wait 1.9", "release",
                 "look", "tap Main Camera/Metronome/closeSide/close", "wait 2",
-                Hold + "1Button", "wait 2", "release", "wait 1");
+                Hold + "1Button", "wait 3.5", "release", "wait 1");
 
-            List<float> atTempo120 = Times(output, Hold + "1Button", "E4");
-            Assert.InRange(atTempo120.First(time => time > atTempo120[0] + 3.9f) - atTempo120[0], 3.95f, 4.05f);
-            Assert.DoesNotContain("E2", PlayerRun.Notes(output, "wait 4.5"));
-            Assert.DoesNotContain(atTempo120, time => time > atTempo120[0] + 4.6f && time < atTempo120[0] + 5.4f);
-            Assert.NotEmpty(Times(output, Hold + "2Button", "StrummingEffect"));
+            List<float> atTempo120 = Strums(output, Hold + "1Button");
+            AssertPattern1Timing(atTempo120, 0.5f);
+            Assert.DoesNotContain(Times(output, Hold + "1Button", "", "String"), time => time > atTempo120[0] + 5f && time < atTempo120[0] + 5.8f);
+            Assert.DoesNotContain("E2", PlayerRun.Notes(output, "wait 4.2"));
+            List<float> effects = Times(output, Hold + "2Button", "StrummingEffect");
+            Assert.InRange(effects[1] - effects[0], 0.98f, 1.02f);
             int tempo = int.Parse(PlayerRun.Texts(output, "tempoValue_txt").Single());
-            Assert.InRange(tempo, 55, 70);
-            List<float> slower = Times(output.Substring(output.LastIndexOf("> look")), Hold + "1Button", "C3");
-            Assert.InRange(slower[1] - slower[0], 60f / tempo - 0.02f, 60f / tempo + 0.02f);
+            Assert.InRange(tempo, 160, 200);
+            AssertPattern1Timing(Strums(output.Substring(output.LastIndexOf("> look")), Hold + "1Button"), 60f / tempo);
         }
     
         static float[] StringVolumes()

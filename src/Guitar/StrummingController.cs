@@ -143,6 +143,7 @@ namespace Torvotor.Guitar
 
                     while (AudioSettings.dspTime >= activeStrummingPattern[currentStrummingIndex][0] + nextTime)
                     {
+                        nextTime += activeStrummingPattern[currentStrummingIndex][0];
 						if (activeStrummingPattern[currentStrummingIndex][2] == -2)						
 						{
 							controller.PlayRandomStrummingEffect();
