@@ -37,7 +37,9 @@ namespace Torvotor.Tests
         [Fact]
         public void ATouchOnTheNeckSoundsThatStringAtThatFretAndOffTheNeckNothing()
         {
-            string output = new PlayerRun().Play(PlayMode, "wait 1", "tap -20 2", "tap -20 -2", "tap -28.5 0", "tap -20 4", "tap 29 0", "look");
+            string[] toTheFarEnd = Enumerable.Repeat("tap Main Camera/GUI/MoveCameraRightButton", 13).ToArray();
+            string output = new PlayerRun().Play(new[] { PlayMode, "wait 1", "tap -20 2", "tap -20 -2", "tap -28.5 0", "tap -20 4", "tap 29 0", "look" }
+                .Concat(toTheFarEnd).Concat(new[] { "wait 2", "tap 24 2.6", "drag 24 -2.6 24 -3.3", "wait 1" }).ToArray());
 
             Assert.Equal("G4", PlayerRun.Notes(output, "tap -20 2"));
             Assert.Equal("G2", PlayerRun.Notes(output, "tap -20 -2"));
@@ -45,6 +47,9 @@ namespace Torvotor.Tests
             Assert.Equal("", PlayerRun.Notes(output, "tap -20 4"));
             Assert.Equal("", PlayerRun.Notes(output, "tap 29 0"));
             Assert.Contains("G2", PlayerRun.Texts(output, "FretNameInfo"));
+            Assert.Equal("D6", PlayerRun.Notes(output, "tap 24 2.6"));
+            Assert.Matches(@"sound: D4 on (String\d+) volume 1.00 pitch 1.00\n(.*pitch: \1 1.0[1-9]\n)+", output.Substring(output.IndexOf("> drag 24")));
+            Assert.DoesNotContain("error", output);
         }
 
         [Fact]

@@ -105,6 +105,9 @@ namespace Torvotor.Scenes
 
             float startX = guitarModel.nutPositionX;
             float endX = guitarModel.FretsScreenPositionsX[guitarModel.fretsCount - 1];
+            // the strings run on past the last fret to the bridge (the frets' spacings summed without end), so that
+            // GuitarString's points reach past the view at the neck's far end
+            float bridgeX = startX + guitarModel.firstFretLength / (1f - Torvotor.Guitar.GuitarModel.fretDistanceRatio);
             builder.Add("Strings", 0, 0, typeof(BoxCollider2D), typeof(PressGesture), typeof(SimplePanGesture), typeof(ReleaseGesture), typeof(SoloModeStringsTouch));
             builder.Get<BoxCollider2D>("Strings").size = new Vector2(endX - startX + 4f, 8f);
             builder.Get<BoxCollider2D>("Strings").offset = new Vector2((startX + endX) / 2f, 0);
@@ -112,7 +115,7 @@ namespace Torvotor.Scenes
             {
                 GuitarString guitarString = builder.Add("Strings/String" + i, 0, 0, typeof(LineRenderer), typeof(GuitarString)).GetComponent<GuitarString>();
                 guitarString.startPosition = new Vector3(startX, 0.8f * (2.5f - i), 0);
-                guitarString.endPosition = new Vector3(endX, 1.1f * (2.5f - i), 0);
+                guitarString.endPosition = new Vector3(bridgeX, 1.1f * (2.5f - i), 0);
                 guitarString.GetComponent<LineRenderer>().material = new Material();
             }
 
