@@ -124,11 +124,15 @@ namespace Torvotor.Tests
             string output = new PlayerRun().Play(
                 Open, "wait 1.5", "tap " + Gui + "MeterPlay_Side/ChangeMusic/changeMusic1", "tap " + Gui + "TapVolume_Side/minus",
                 Play, "wait 0.7", "tap " + Gui + "MeterPlay_Side/ChangeMusic/changeMusic2", "tap " + Gui + "TapVolume_Side/plus",
-                "wait 1", "drag 5.5 -4.2 2.5 -4.2", "wait 1");
+                "wait 1", "tap " + Gui + "MeterPlay_Side/ChangeMusic/changeMusic2", "wait 1", "drag 5.5 -4.2 2.5 -4.2", "wait 1");
 
             Assert.Contains("sound: AkcentMBell on MetronomAudioSource1 volume 0.95", output);
             Assert.Matches(@"sound: \S*Wood on MetronomAudioSource\d volume 1.00", output);
             Assert.Matches(@"sound: \S*Wood on MetronomAudioSource\d volume 0.00", output);
+            // a tap on the sound already chosen changes nothing
+            string chosenAgain = output.Substring(output.LastIndexOf("changeMusic2"));
+            Assert.DoesNotContain("stop:", chosenAgain.Substring(0, chosenAgain.IndexOf("> drag")));
+            Assert.All(Gaps(Clicks(output.Substring(0, output.IndexOf("> drag")), "tap " + Gui + "TapVolume_Side/plus")), gap => Assert.InRange(gap, 0.48f, 0.52f));
         }
 
         [Fact]

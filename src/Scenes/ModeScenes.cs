@@ -224,7 +224,8 @@ namespace Torvotor.Scenes
             builder.Add(gui + "/MeterPlay_Side/ChangeMusic", 0, 3f);
             for (int i = 0; i < 3; i++)
             {
-                builder.Button<UIButtonClick>(gui + "/MeterPlay_Side/ChangeMusic/changeMusic" + i, -1.5f + 1.5f * i, 0);
+                // not scaled down on press: the controller marks the chosen sound by its button's scale of 1.3
+                builder.Button<UIButtonClick>(gui + "/MeterPlay_Side/ChangeMusic/changeMusic" + i, -1.5f + 1.5f * i, 0).scaleDown = false;
             }
             builder.Button<UIButtonState>(gui + "/MeterPlay_Side/play", 0, -3f);
             builder.Add(gui + "/MeterPlay_Side/Meter", 0, 0.5f);
