@@ -202,6 +202,10 @@ namespace Torvotor.Player
                 Vector3 position = transform.position;
                 Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  {0} at {1:0.00} {2:0.00}: {3}", path, position.x, position.y, text.text.Replace("\n", " / ")));
             }
+            if (transform.GetComponent<FingerPosition>() != null && transform.lossyScale.x > MinimumVisibleScale)
+            {
+                Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  {0} at {1:0.00} {2:0.00} (finger dot)", path, transform.position.x, transform.position.y));
+            }
             foreach (Transform child in transform)
             {
                 Look(child, path + "/" + child.name);

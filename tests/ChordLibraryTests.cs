@@ -63,14 +63,16 @@ namespace Torvotor.Tests
             string output = new PlayerRun().Play(
                 new[] { Library }.Concat(Pick("E", "7")).Concat(new[]
                 {
-                    "tap Main Camera/GUI/DownMenu/DownMenuButton", Strum,
+                    "look", "tap Main Camera/GUI/DownMenu/DownMenuButton", Strum,
                     Library, "drag -7.26 -1 -7.26 -7", "wait 2", "look", "drag -7.26 -4 -7.26 -2", "wait 2", "look"
                 }).ToArray());
             string[] looks = PlayerRun.Looks(output);
 
             Assert.Equal("E4 B3 G#3 D3 B2 E2", PlayerRun.Notes(output, Strum));
-            Assert.Contains("KeysLibraryList/List/LibButton/Text at -7.26 0.79: C\n", looks[0]);
-            float scrolled = float.Parse(Regex.Match(looks[1], @"KeysLibraryList/List/LibButton/Text at -7.26 (\S+): C\n").Groups[1].Value, CultureInfo.InvariantCulture);
+            // the small guitar fingers E7 (020100) on the A and G strings
+            Assert.Equal("13", string.Concat(Regex.Matches(looks[0], @"Fingers/Finger(\d) at").Select(match => match.Groups[1].Value)));
+            Assert.Contains("KeysLibraryList/List/LibButton/Text at -7.26 0.79: C\n", looks[1]);
+            float scrolled = float.Parse(Regex.Match(looks[2], @"KeysLibraryList/List/LibButton/Text at -7.26 (\S+): C\n").Groups[1].Value, CultureInfo.InvariantCulture);
             Assert.True(scrolled > 2f);
         }
 

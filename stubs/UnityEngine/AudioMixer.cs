@@ -1,6 +1,8 @@
 // Stand-in for Unity's UnityEngine.Audio mixer assets: an AudioMixer with exposed float parameters (default 0 dB)
-// and its groups, made on demand by name. Nothing is mixed.
+// and its groups, made on demand by name. Nothing is mixed; a parameter's change is reported as a line
+// ("mixer: ...") through Engine.Logged.
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace UnityEngine.Audio
 {
@@ -14,8 +16,15 @@ namespace UnityEngine.Audio
             this.name = name;
         }
 
+        // A level that changes is heard: reported as a line.
         public bool SetFloat(string name, float value)
         {
+            float old;
+            GetFloat(name, out old);
+            if (Mathf.Abs(value - old) >= 0.05f)
+            {
+                Engine.Log(string.Format(CultureInfo.InvariantCulture, "mixer: {0} {1:0.0}", name, value));
+            }
             parameters[name] = value;
             return true;
         }

@@ -1,5 +1,6 @@
 // Stand-in for Unity's Camera (orthographic projection only, nothing drawn), Screen and Input. The host moves the
-// pointer through Input.mousePosition's setter and presses keys with Engine.PressKey.
+// pointer through Input.mousePosition's setter and presses keys with Engine.PressKey. A change of the screen's
+// orientation is reported as a line ("orientation: ...") through Engine.Logged.
 namespace UnityEngine
 {
     public enum ScreenOrientation
@@ -36,7 +37,21 @@ namespace UnityEngine
             get { return screenHeight; }
         }
 
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+        private static ScreenOrientation screenOrientation = ScreenOrientation.LandscapeLeft;
+
+        // A change of orientation is seen: reported as a line.
+        public static ScreenOrientation orientation
+        {
+            get { return screenOrientation; }
+            set
+            {
+                if (value != screenOrientation)
+                {
+                    Engine.Log("orientation: " + value);
+                }
+                screenOrientation = value;
+            }
+        }
 
         public static bool autorotateToLandscapeLeft { get; set; } = true;
         public static bool autorotateToLandscapeRight { get; set; } = true;
