@@ -101,8 +101,7 @@ namespace Torvotor.NorbeNix
 
 			pressGesture.IgnoreChildren = true;
 
-			// the list must hear a release that began on one of its buttons: their colliders are off while it is dragged
-			releaseGesture.IgnoreChildren = false;
+			releaseGesture.IgnoreChildren = true;
 
 
 		}

@@ -74,23 +74,13 @@ namespace TouchScript.Gestures
         }
 
         /// <summary>
-        /// The hit of the first active touch, if it lies on this gesture's object or on one of its children;
-        /// otherwise hit is null and the result false.
+        /// What lies under the first active touch (null where nothing does); true when that lies on this gesture's
+        /// object or on one of its children.
         /// </summary>
         public bool GetTargetHitResult(out ITouchHit hit)
         {
-            hit = null;
-            if (Touches.Count == 0)
-            {
-                return false;
-            }
-            ITouchHit found = Touches[0].Hit;
-            if (found == null || !IsOnThis(found.Transform))
-            {
-                return false;
-            }
-            hit = found;
-            return true;
+            hit = Touches.Count == 0 ? null : Touches[0].Hit;
+            return hit != null && IsOnThis(hit.Transform);
         }
 
         protected void OnDisable()
