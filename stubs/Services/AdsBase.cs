@@ -7,6 +7,6 @@ namespace Torvotor.Utils
         /// <summary>
         /// True while a full-screen ad is about to show (the game then holds its jingle).
         /// </summary>
-        public bool WaitingForFullScreen { get; protected set; }
+        public bool WaitingForFullScreen { get; }
     }
 }

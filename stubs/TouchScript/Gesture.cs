@@ -13,19 +13,16 @@ namespace TouchScript.Gestures
     public abstract class Gesture : MonoBehaviour
     {
         [SerializeField]
-        private bool combineTouches;
-        [SerializeField]
         private bool ignoreChildren;
 
         private List<ITouch> touches;
-        private List<Gesture> friendlyGestures;
 
         /// <summary>
         /// Kept for the callers; the stand-in treats every touch on its own.
         /// </summary>
         public bool CombineTouches
         {
-            set { combineTouches = value; }
+            set { }
         }
 
         /// <summary>
@@ -63,14 +60,6 @@ namespace TouchScript.Gestures
         /// </summary>
         public void AddFriendlyGesture(Gesture gesture)
         {
-            if (friendlyGestures == null)
-            {
-                friendlyGestures = new List<Gesture>();
-            }
-            if (gesture != null && gesture != this && !friendlyGestures.Contains(gesture))
-            {
-                friendlyGestures.Add(gesture);
-            }
         }
 
         /// <summary>

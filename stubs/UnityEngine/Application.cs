@@ -7,7 +7,6 @@ namespace UnityEngine
     public enum RuntimePlatform
     {
         WindowsPlayer = 2,
-        IPhonePlayer = 8,
         Android = 11,
         MetroPlayerX86 = 18,
         MetroPlayerX64 = 19,
@@ -17,19 +16,7 @@ namespace UnityEngine
 
     public enum SystemLanguage
     {
-        Chinese = 6,
-        Czech = 7,
-        Dutch = 9,
         English = 10,
-        French = 14,
-        German = 15,
-        Italian = 21,
-        Japanese = 22,
-        Polish = 27,
-        Portuguese = 28,
-        Russian = 30,
-        Spanish = 34,
-        Unknown = 42,
     }
 
     public class UnityException : Exception

@@ -5,20 +5,13 @@ namespace UnityEngine
 {
     public enum ScreenOrientation
     {
-        Unknown = 0,
-        Portrait = 1,
-        PortraitUpsideDown = 2,
         LandscapeLeft = 3,
-        LandscapeRight = 4,
         AutoRotation = 5,
-        Landscape = 3,
     }
 
     public enum KeyCode
     {
-        None = 0,
         Escape = 27,
-        Space = 32,
         R = 114,
     }
 
