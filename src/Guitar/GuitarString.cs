@@ -67,6 +67,7 @@ namespace Torvotor.Guitar
         #region Suppress
 
         private bool isSuppress;
+        private Coroutine suppressRoutine;
 
         #endregion
 
@@ -237,10 +238,12 @@ namespace Torvotor.Guitar
                 if (this.isSuppress)
                 {
                     ChordsModeController.OnPlayString -= PlaySuppressedString;
-                    this.StopCoroutine(SuppressDelay(0.1f));
-                    this.StopCoroutine(SuppressCoroutine());
+                    if (suppressRoutine != null)
+                    {
+                        this.StopCoroutine(suppressRoutine);
+                    }
                     audioManager.AudioMixerSetParameter(volumeParameter, 0f);
-                    this.StartCoroutine(SuppressDelay(0.1f));
+                    suppressRoutine = this.StartCoroutine(SuppressDelay(0.1f));
                     ChordsModeController.OnPlayString += PlaySuppressedString;
                 }
             }
@@ -248,10 +251,12 @@ namespace Torvotor.Guitar
             {
                 if (this.isSuppress)
                 {
-                    this.StopCoroutine(SuppressDelay(0.1f));
-                    this.StopCoroutine(SuppressCoroutine());
+                    if (suppressRoutine != null)
+                    {
+                        this.StopCoroutine(suppressRoutine);
+                    }
                     audioManager.AudioMixerSetParameter(volumeParameter, 0f);
-                    this.StartCoroutine(SuppressDelay(0.1f));
+                    suppressRoutine = this.StartCoroutine(SuppressDelay(0.1f));
                 }
             }
         }
@@ -271,7 +276,7 @@ namespace Torvotor.Guitar
         IEnumerator SuppressDelay(float delay)
         {
             yield return new WaitForSeconds(delay);
-            StartCoroutine(SuppressCoroutine());
+            suppressRoutine = StartCoroutine(SuppressCoroutine());
         }
 
         IEnumerator SuppressCoroutine()
@@ -281,7 +286,7 @@ namespace Torvotor.Guitar
             if (outVolume > -75f)
             {
                 audioManager.AudioMixerSetParameter(volumeParameter, Mathf.SmoothDamp(outVolume, -80f, ref volumeVelocity,volumeSmoothTime));
-                StartCoroutine(SuppressCoroutine());
+                suppressRoutine = StartCoroutine(SuppressCoroutine());
             }
         }
 

@@ -16,7 +16,7 @@ namespace Torvotor.Guitar
 
         public void Mute(float speed)
         {
-            StopCoroutine(MuteAudioSource(speed));
+            StopAllCoroutines();
             StartCoroutine(MuteAudioSource(speed));
         }
 

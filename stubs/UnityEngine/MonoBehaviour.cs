@@ -25,6 +25,11 @@ namespace UnityEngine
             Coroutines.Stop(this, routine);
         }
 
+        public void StopCoroutine(Coroutine routine)
+        {
+            Coroutines.Stop(routine);
+        }
+
         public void StopAllCoroutines()
         {
             Coroutines.StopAll(this);
