@@ -103,6 +103,9 @@ namespace Torvotor.Tests
             }
             deleting.Add("look");
             string deleted = run.Play(deleting.ToArray());
+            // Am, the last chord, deleted, then picked again in the lists (which stay on it: A major's row at y 0.75, m's at -0.15)
+            string pickedDeleted = new PlayerRun().Play(
+                "tap ChordsPanel/ChordButton5", Library, Delete, "tap -5.26 0.75", "tap -5.26 -0.15", "tap Main Camera/GUI/DownMenu/DownMenuButton", Strum);
 
             List<string> messages = PlayerRun.Texts(added, "UIMessaneInfo");
             Assert.Equal(new[] { "Select a chord to delete first.", "This chord is already on your list.", "You can have at most 12 chords." }, messages.Distinct());
@@ -111,6 +114,7 @@ namespace Torvotor.Tests
             Assert.Equal(ChordButtons(added), ChordButtons(restarted));
             Assert.Equal(new[] { "C#m" }, ChordButtons(deleted));
             Assert.Contains("You need at least one chord.", PlayerRun.Texts(deleted, "UIMessaneInfo"));
+            Assert.Equal("E4 B3 G3 D3 A2 E2", PlayerRun.Notes(pickedDeleted, Strum));
         }
     }
 }

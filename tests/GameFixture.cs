@@ -25,29 +25,35 @@ namespace Torvotor.Tests
         }
 
         /// <summary>
-        /// Puts a finger on the centre of an object's collider (a path from a scene root) or on a world point.
+        /// Puts a finger (the first unless told) on the centre of an object's collider (a path from a scene root) or on a world point.
         /// </summary>
-        public void Press(string path)
+        public void Press(string path, int finger = 0)
         {
             int slash = path.IndexOf('/');
             foreach (GameObject root in Engine.RootObjects)
             {
                 if (root.name == path.Substring(0, slash))
                 {
-                    Press(root.transform.Find(path.Substring(slash + 1)).GetComponent<Collider2D>().bounds.center);
+                    Press(root.transform.Find(path.Substring(slash + 1)).GetComponent<Collider2D>().bounds.center, finger);
                 }
             }
         }
 
-        public void Press(Vector2 point)
+        public void Press(Vector2 point, int finger = 0)
         {
-            TouchInput.Begin(0, Camera.main.WorldToScreenPoint(point));
+            TouchInput.Begin(finger, Camera.main.WorldToScreenPoint(point));
             Engine.Step();
         }
 
-        public void Release()
+        public void Move(Vector2 point, int finger = 0)
         {
-            TouchInput.End(0);
+            TouchInput.Move(finger, Camera.main.WorldToScreenPoint(point));
+            Engine.Step();
+        }
+
+        public void Release(int finger = 0)
+        {
+            TouchInput.End(finger);
             Engine.Step();
         }
 

@@ -66,10 +66,12 @@ namespace Torvotor.Tests
             PlayerRun run = new PlayerRun();
             run.Play();
             string output = run.Play("tap " + RateUs + "RateUsYes", "look");
+            string[] laterRuns = Enumerable.Range(3, 3).Select(launch => run.Play("look")).ToArray();
 
             Assert.Contains("open: market://details?id=APP_PACKAGE_ID\n", output);
             Assert.Contains("analytics: RateUs market://details?id=APP_PACKAGE_ID\n", output);
             Assert.Empty(PlayerRun.Texts(output.Substring(output.LastIndexOf("> look")), "RateUsPopUp"));
+            Assert.All(laterRuns, later => Assert.Empty(PlayerRun.Texts(later, "RateUsPopUp")));
         }
 
         [Fact]

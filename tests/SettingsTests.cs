@@ -182,6 +182,10 @@ namespace Torvotor.Tests
             Assert.Equal(0, settings.GetIntValue(Settings.SettingsValuesNames.Tempo));
             Assert.Equal(120, settings.GetIntValue(Settings.SettingsValuesNames.Tempo));
             Assert.False(settings.GetBoolValue(Settings.SettingsValuesNames.Vibrations));
+
+            // settings saved before the last ones were added
+            settings.values = settings.values.Take((int)Settings.SettingsValuesNames.AutoRotation).ToArray();
+            Assert.False(settings.GetBoolValue(Settings.SettingsValuesNames.AutoRotation));
         }
     }
 }

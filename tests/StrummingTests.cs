@@ -119,6 +119,66 @@ namespace Torvotor.Tests
             Assert.True(StringVolumes()[1] < -75f);
         }
 
+        /// <summary>
+        /// The string sounds (note, string index) logged while an action runs.
+        /// </summary>
+        static List<Match> StringSounds(Action action)
+        {
+            List<Match> sounds = new List<Match>();
+            Action<string> listen = line => { Match match = Regex.Match(line, @"^sound: (\S+) on String(\d)"); if (match.Success) sounds.Add(match); };
+            Engine.Logged += listen;
+            action();
+            Engine.Logged -= listen;
+            return sounds;
+        }
+
+        [Fact]
+        public void TwoFingersOnTheStringsEachSoundTheStringsTheyCrossOnce()
+        {
+            List<Match> sounds = StringSounds(delegate
+            {
+                game.Press(new Vector2(-6f, -0.3f));
+                game.Press(new Vector2(0f, -2.6f), 1);
+                for (int step = 1; step <= 10; step++)
+                {
+                    game.Move(new Vector2(0f, -2.6f - 0.3f * step), 1);
+                }
+                for (int step = 1; step <= 10; step++)
+                {
+                    game.Move(new Vector2(-6f, -0.3f + 0.15f * step));
+                }
+                game.Release();
+                for (int step = 1; step <= 10; step++)
+                {
+                    game.Move(new Vector2(0f, -5.6f + 0.3f * step), 1);
+                }
+                game.Release(1);
+            });
+
+            // the first finger lands on 1, the second crosses 3 to 5, the first 1 to 0, then the second alone 5 to 3
+            Assert.Equal("1345" + "0" + "43", string.Concat(sounds.Select(sound => sound.Groups[2].Value)));
+        }
+
+        [Fact]
+        public void APatternPressedWhileAnotherPlaysTakesItsPlace()
+        {
+            ChordsManager chords = GameManager.Instance.ChordsManager;
+            Chord active = chords.ActiveChord;
+            chords.ActiveChord = chords.UserChords.Find(chord => chord.FullName == "Dm");
+            game.Press("Main Camera/GUI/StrummingMenu/Strumming1Button");
+            Engine.Run(1.2f);
+            List<Match> sounds = StringSounds(delegate
+            {
+                game.Press("Main Camera/GUI/StrummingMenu/Strumming3Button", 1);
+                Engine.Run(2.1f);
+            });
+            game.Release(1);
+            game.Release();
+            chords.ActiveChord = active;
+
+            Assert.StartsWith("D3 D3 A3 D4 F4 D4 A3 D3 D3", string.Join(" ", sounds.Select(sound => sound.Groups[1].Value)));
+        }
+
         [Fact]
         public void PatternTimesComeFromMeasureBeatAndTickAtTheTempoAndCloseTheTwoMeasures()
         {
@@ -136,16 +196,20 @@ namespace Torvotor.Tests
         }
 
         [Fact]
-        public void AMalformedStrummingLineIsReadAsZeroOrLeftOut()
+        public void AMalformedStrummingLineIsReadAsZeroOrLeftOutInAnyLocale()
         {
             StrummingXmlData data = new StrummingXmlData();
             data.metrum = 4;
-            data.stringTiming = new List<string> { "1 1 0 480 0 5", "1 2 x 480 0 4", "1 3 0 480 0" };
+            data.stringTiming = new List<string> { "1 1 0 480 0 5", "1 2 x 480 0 4", "1 3 0 480 0", "1 4 0.5 480 0 -2" };
 
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("fa-IR");
             Strumming strumming = new Strumming(data);
+            CultureInfo.CurrentCulture = culture;
 
-            Assert.Equal(2, strumming.StringTiming.Count);
+            Assert.Equal(3, strumming.StringTiming.Count);
             Assert.Equal(new double[] { 1, 2, 0, 480, 0, 4 }, strumming.StringTiming[1]);
+            Assert.Equal(new double[] { 1, 4, 0.5, 480, 0, -2 }, strumming.StringTiming[2]);
         }
     }
 }

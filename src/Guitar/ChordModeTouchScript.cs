@@ -4,6 +4,7 @@ using TouchScript.Gestures;
 using System;
 using TouchScript.Gestures.Simple;
 using TouchScript;
+using System.Collections.Generic;
 
 namespace Torvotor.Guitar{
 	public class ChordModeTouchScript : MonoBehaviour {
@@ -19,6 +20,7 @@ namespace Torvotor.Guitar{
 		int stringsCount;
 		int tmpInt;
 		int currentStringTouched;
+		Dictionary<ITouch, int> touchStrings = new Dictionary<ITouch, int>();
 		float boxColliderTopY;
 
 		void Awake () {
@@ -76,6 +78,11 @@ namespace Torvotor.Guitar{
 			gesture = sender as SimplePanGesture;
 			if (gesture!=null) {
 				if (gesture.ActiveTouches.Count == 1) {
+					int last;
+					if(touchStrings.TryGetValue(gesture.ActiveTouches[0], out last)){
+						currentStringTouched = last;
+						touchStrings.Clear();
+					}
 					hit2D = gesture.ActiveTouches[0].Hit as ITouchHit2D;
 					if (hit2D!=null) {
 						int i = GetCurrentTouchStringIndex();
@@ -85,12 +92,16 @@ namespace Torvotor.Guitar{
 						}
 					}
 				} else {
-					for(int i = 1; i < gesture.ActiveTouches.Count; i++){
+					for(int i = 0; i < gesture.ActiveTouches.Count; i++){
 						hit2D = gesture.ActiveTouches[i].Hit as ITouchHit2D;
 						if (hit2D!=null) {
 							int j = GetCurrentTouchStringIndex();
-							if(j>=0 && j != currentStringTouched){
-								currentStringTouched = j;
+							int last;
+							if(!touchStrings.TryGetValue(gesture.ActiveTouches[i], out last)){
+								touchStrings[gesture.ActiveTouches[i]] = last = i == 0 ? currentStringTouched : -1;
+							}
+							if(j>=0 && j != last){
+								currentStringTouched = touchStrings[gesture.ActiveTouches[i]] = j;
 								controller.PlayString(currentStringTouched, hit2D.Point, true, false);
 							}
 						}
@@ -106,6 +117,7 @@ namespace Torvotor.Guitar{
 				gesture.GetTargetHitResult(out hit);
 				hit2D = hit as ITouchHit2D;
 				if (hit2D!=null) {
+					touchStrings.Clear();
 					currentStringTouched = GetCurrentTouchStringIndex();
 					if(currentStringTouched >= 0){
 						controller.PlayString(currentStringTouched, hit2D.Point, true, true);

@@ -226,7 +226,7 @@ namespace Torvotor.Guitar
 		{
 			foreach (ChordButton chordButton in chordButtons)
 			{
-				if (chordButton.Chord != null)
+				if (chordButton.Chord != null && chordButton.gameObject.activeSelf)
 				{
 					if (chordButton.Chord.Keynote == LibaryKeyNote && chordButton.Chord.Name == LibaryChordName)
 					{

@@ -31,6 +31,7 @@ namespace Torvotor.Guitar
 					Settings.Instance.SetValue(Settings.SettingsValuesNames.RateUSPopUpStates, (int)PopUpStates.ShowAgain);
 					break;
 				case PopUpStates.RateDone:
+					Settings.Instance.SetValue(Settings.SettingsValuesNames.RateUSPopUpStates, (int)PopUpStates.RateDone);
 				GameManager.Instance.OpenURL(GuitarModel.RateUsLink());
                     AnalitycsManager.Instance.LogEvent(AnalitycsManager.CustomEvents.RateUs, GuitarModel.RateUsLink());
 					break;

@@ -196,7 +196,7 @@ namespace Torvotor.Guitar
         /// <param name="settingsValueName">Settings value name.</param>
         public bool GetBoolValue(SettingsValuesNames settingsValueName)
         {
-            if (values == null)
+            if (values == null || values.Length < settingsPositionsCount)
             {
                 ResetSettings();
             }

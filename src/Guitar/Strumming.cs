@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml.Serialization;
 using UnityEngine;
 
@@ -27,7 +28,7 @@ namespace Torvotor.Guitar {
 					double[] timeStringArray = new double[6];
 					for (int i = 0; i < 6; i++)
 					{
-						if (!double.TryParse(words[i], out timeStringArray[i]))
+						if (!double.TryParse(words[i], NumberStyles.Float, CultureInfo.InvariantCulture, out timeStringArray[i]))
 						{
 							Debug.LogError("Error in parsing xmlData (stringTiming)");
 						}

@@ -92,9 +92,7 @@ namespace Torvotor.Guitar
 
         private void PlayStrumming(int strummingID, bool isWithSuppreess = false)
         {
-			StopCoroutine(PlayFingering());
-			StopCoroutine(PlayWithSuppress());
-			StopCoroutine(Play());
+			StopAllCoroutines();
 
             activeStrummingPattern = strummingModel.GetStrummingPattern(strummingID);
 
