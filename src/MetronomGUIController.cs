@@ -88,6 +88,8 @@ public class MetronomGUIController : MonoBehaviour
     IEnumerator coroutineSliderChange;                              /// Generacja Slidera
     IEnumerator coroutineMeternomeMove;                             /// Poruszanie Metronomu.
     IEnumerator objectSmoothDampCorountine;                         /// Poruszanie obiektem w Metronomie.
+    IEnumerator tickCoroutine;                                      /// Odmierzanie uderzeń.
+    IEnumerator intervalPlayCoroutine;                              /// Granie z opóźnieniem po przeładowaniu.
 
     //Sounds
 
@@ -185,9 +187,8 @@ public class MetronomGUIController : MonoBehaviour
                 if (metrumCounter <= 6 && metrumCounter > 1)
                 {
                     metrumCounter--;
-                }
-                if(metrumCounter > 1)
                     Reload(true);
+                }
                 MetrumSwitch(metrumCounter);
                 settings.metronomeMetrumUp = metrumCounter;
                 break;
@@ -699,7 +700,8 @@ public class MetronomGUIController : MonoBehaviour
     /// </summary>
     public void Play()
     {
-        StopCoroutine(Tick());
+        if (tickCoroutine != null)
+            StopCoroutine(tickCoroutine);
         startTime = (float)AudioSettings.dspTime;
         nextTime = (float)AudioSettings.dspTime;
         interval = 60f / tempo;
@@ -748,14 +750,18 @@ public class MetronomGUIController : MonoBehaviour
 	    }
         nextTime += interval;
 
-        StartCoroutine(Tick());
+        tickCoroutine = Tick();
+        StartCoroutine(tickCoroutine);
     }
     /// <summary>
     /// Funkcja zatrzymujaca metronom i resetujaca jego wszelkie wartosci.
     /// </summary>
     public void StopMusic()
     {
-	    StopAllCoroutines();
+        if (tickCoroutine != null)
+            StopCoroutine(tickCoroutine);
+        if (intervalPlayCoroutine != null)
+            StopCoroutine(intervalPlayCoroutine);
         for (i = 0; i < audioTab.Length; i++)
         {
             audioManager.Stop(audioTab[i]);
@@ -776,8 +782,9 @@ public class MetronomGUIController : MonoBehaviour
     {
         if (isPlaying == true)
         {            
-            StopCoroutine(IntervalPlay());
-            StopCoroutine(Tick());
+            if (intervalPlayCoroutine != null)
+                StopCoroutine(intervalPlayCoroutine);
+            StopCoroutine(tickCoroutine);
             for (i = 0; i < audioTab.Length; i++)
             {
                 audioManager.Stop(audioTab[i]);
@@ -787,7 +794,10 @@ public class MetronomGUIController : MonoBehaviour
             delay = 0d;
 
             if (opoznienie == true)
-                StartCoroutine(IntervalPlay());
+            {
+                intervalPlayCoroutine = IntervalPlay();
+                StartCoroutine(intervalPlayCoroutine);
+            }
             else
                 Play();
         }

@@ -35,20 +35,24 @@ namespace Torvotor.Tests
         public void TheIconOpensTheMetronomeAndCloseOrEscapeClosesItReadyToOpenAgain()
         {
             string output = new PlayerRun().Play(
-                "look", Open, "wait 1.5", "look", Close, "wait 2", "look", Open, "wait 1.5", "look", "key escape", "wait 2", "look");
+                "look", Open, "wait 1.5", "look", Close, "wait 2", "look", Open, "wait 1.5", "look", "key escape", "wait 2", "look",
+                Open, "wait 1.5", Play, Close, Play, "wait 2", "look");
 
             Assert.Equal("", Texts(output, 1, "MetronomGUI"));
             Assert.Equal("4 4 120 Moderato", Texts(output, 2, "MetronomGUI"));
             Assert.Equal("", Texts(output, 3, "MetronomGUI"));
             Assert.Equal("4 4 120 Moderato", Texts(output, 4, "MetronomGUI"));
             Assert.Equal("", Texts(output, 5, "MetronomGUI"));
+            // stopping it while it closes does not stop the closing
+            Assert.Equal("", Texts(output, 6, "MetronomGUI"));
         }
 
         [Fact]
         public void PlayClicksEveryBeatWithTheBarsAccentsAndStopSilencesItAndATempoChangeReloadsIt()
         {
             string output = new PlayerRun().Play(
-                Open, "wait 1.5", Play, "wait 2.2", Play, "wait 1", Play, "wait 0.7", "drag 5 -0.2 6 -0.2", "wait 1.2", Play, "wait 1");
+                Open, "wait 1.5", Play, "wait 2.2", Play, "wait 1", Play, "wait 0.7", "drag 5 -0.2 6 -0.2", "wait 1.2", Play, "wait 1",
+                Play, "tap 4 -0.2", Play, Play, "tap 4.5 -0.2", "wait 1.4", Play);
 
             string[] clicks = Clicks(output, Play);
             Assert.Equal(new[] { "AkcentMClass", "ClassMet", "AkcentSClass", "ClassMet", "AkcentMClass" }, clicks.Take(5).Select(click => click.Split('@')[0]));
@@ -57,8 +61,11 @@ namespace Torvotor.Tests
             string stopped = output.Substring(output.IndexOf("> wait 1\n"));
             Assert.DoesNotContain("sound:", stopped.Substring(0, stopped.IndexOf("\n> ")));
             Assert.Contains("stop: MetronomAudioSource1", output.Substring(output.IndexOf("> drag")));
-            Assert.All(Gaps(Clicks(output, "wait 1.2")), gap => Assert.InRange(gap, 0.23f, 0.27f));
-            Assert.DoesNotContain("sound:", output.Substring(output.LastIndexOf("> wait 1\n")));
+            Assert.All(Gaps(Clicks(output.Substring(0, output.LastIndexOf("> wait 1\n")), "wait 1.2")), gap => Assert.InRange(gap, 0.23f, 0.27f));
+            stopped = output.Substring(output.LastIndexOf("> wait 1\n"));
+            Assert.DoesNotContain("sound:", stopped.Substring(0, stopped.IndexOf("\n> ")));
+            // a tempo change soon after a stop still lets later changes reload it
+            Assert.All(Gaps(Clicks(output, "tap 4.5 -0.2")), gap => Assert.InRange(gap, 0.34f, 0.38f));
         }
 
         static float[] Gaps(IEnumerable<string> clicks)
@@ -70,12 +77,16 @@ namespace Torvotor.Tests
         [Fact]
         public void AccentsFollowTheMetre()
         {
-            string threeFour = new PlayerRun().Play(Open, "wait 1.5", Meter + "arrow_down_metrumUp", Play, "wait 3.1", Play);
+            string threeFour = new PlayerRun().Play(Open, "wait 1.5", Meter + "arrow_down_metrumUp", Play, "wait 3.1",
+                Meter + "arrow_down_metrumUp", "wait 2.3", Meter + "frame_metrumUp", Meter + "frame_metrumUp", "wait 2.2", Play);
             string fiveFour = new PlayerRun().Play(
                 Open, "wait 1.5", Meter + "arrow_up_metrumUp", Meter + "arrow_up_metrumUp", "look", Play, "wait 2.6", Play);
 
             Assert.Equal("AkcentMClass ClassMet ClassMet AkcentMClass ClassMet ClassMet AkcentMClass",
-                string.Join(" ", Clicks(threeFour, Play).Select(click => click.Split('@')[0])));
+                string.Join(" ", Clicks(threeFour, Play).Take(7).Select(click => click.Split('@')[0])));
+            // lowered to 2/4 while playing, it plays 2/4 at once; two quick changes restart it once
+            Assert.DoesNotContain("ClassMet ClassMet", string.Join(" ", Clicks(threeFour.Substring(0, threeFour.IndexOf("> " + Meter + "frame_metrumUp")), "wait 2.3").Select(click => click.Split('@')[0])));
+            Assert.All(Gaps(Clicks(threeFour, "wait 2.2")), gap => Assert.InRange(gap, 0.48f, 0.52f));
             Assert.Contains("(3+2)", PlayerRun.Texts(fiveFour, "metrum5_txt"));
             Assert.Equal("AkcentMClass ClassMet ClassMet AkcentSClass ClassMet AkcentMClass",
                 string.Join(" ", Clicks(fiveFour, Play).Select(click => click.Split('@')[0])));
