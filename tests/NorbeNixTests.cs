@@ -158,10 +158,26 @@ namespace Torvotor.Tests
             Engine.Run(1f);
             Assert.False(Rows(list).Find("Row1/SubMenuObject/SubMenu").gameObject.activeSelf);
             Assert.Equal("Row0@1.5 Row1@0.5 Row2@-0.5 Row3@-1.5 Row4@-2.5 Row5@-3.5", Layout(list));
+            // asked for another row while one is open, the open one closes
+            list.AddSubMenuAtIndex(1);
+            Engine.Run(1f);
+            list.AddSubMenuAtIndex(3);
+            Engine.Run(1f);
+            Assert.False(Rows(list).Find("Row1/SubMenuObject/SubMenu").gameObject.activeSelf);
+            Assert.Equal("Row0@1.5 Row1@0.5 Row2@-0.5 Row3@-1.5 Row4@-2.5 Row5@-3.5", Layout(list));
 
             list.RescaleList(50, true);
             Assert.Equal(new Vector2(1f, 2f), list.GetComponent<BoxCollider2D>().size);
             Assert.Equal("Row0@1.5 Row1@1 Row2@0.5 Row3@0 Row4@-0.5 Row5@-1", Layout(list));
+            UnityEngine.Object.Destroy(list.gameObject);
+
+            // a horizontal list, its rows 1.8 wide from x 0 in a 2 wide list, moves to show its last row at the right edge
+            list = NewList();
+            list.orientationState = UIBaseListView.ListOrientation.HORIZONTAL;
+            list.RebuildList();
+            list.MoveListAtRows(10);
+            Engine.Run(1f);
+            Assert.Equal(ListX - 8.9f, Rows(list).position.x, 2);
             UnityEngine.Object.Destroy(list.gameObject);
         }
 
@@ -190,6 +206,19 @@ namespace Torvotor.Tests
             Assert.Equal(UIBaseButton.BUTTON_STATE.NORMAL, button.state);
             Assert.True(animation["ButtonBubbleOut"].time > 0f);
             game.Release();
+            // a state button whose icon is on a child, pressed on, shown again and pressed off, is back to its size
+            GameObject toggle = new GameObject("Toggle");
+            toggle.transform.position = new Vector3(ListX + 10f, 3f, -50f);
+            toggle.AddComponent<BoxCollider2D>().size = Vector2.one;
+            new GameObject("Icon").AddComponent<SpriteRenderer>().transform.SetParent(toggle.transform, false);
+            toggle.AddComponent<UIButtonState>().changeSpriteInChild = true;
+            game.Press(new Vector2(ListX + 10f, 3f));
+            game.Release();
+            toggle.SetActive(false);
+            toggle.SetActive(true);
+            game.Press(new Vector2(ListX + 10f, 3f));
+            game.Release();
+            Assert.Equal(Vector3.one, toggle.transform.localScale);
 
             RateUsPopUp popUp = UnityEngine.Object.Instantiate(Resources.Load<RateUsPopUp>("RateUsPopUp"));
             GameObject close = new GameObject("Close");
@@ -220,6 +249,7 @@ namespace Torvotor.Tests
             Assert.Equal(new[] { "Row2" }, clicked);
             UnityEngine.Object.Destroy(list.gameObject);
             UnityEngine.Object.Destroy(bubble);
+            UnityEngine.Object.Destroy(toggle);
         }
     }
 }

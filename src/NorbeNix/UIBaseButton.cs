@@ -87,9 +87,9 @@ namespace Torvotor.NorbeNix
                     }
                     if (changeSpriteInChild && GetComponentInChildren<SpriteRenderer>())
                     {
-                        tmpColor = GetComponent<SpriteRenderer>().color;
+                        tmpColor = GetComponentInChildren<SpriteRenderer>().color;
                         tmpColor.a = 1;
-                        GetComponent<SpriteRenderer>().color = tmpColor;
+                        GetComponentInChildren<SpriteRenderer>().color = tmpColor;
 
                         GetComponentInChildren<SpriteRenderer>().sprite = defaultIcon;
                     }
@@ -164,9 +164,9 @@ namespace Torvotor.NorbeNix
                             GetComponentInChildren<SpriteRenderer>().sprite = disableIcon;
 
                         }
-                        tmpColor = GetComponent<SpriteRenderer>().color;
+                        tmpColor = GetComponentInChildren<SpriteRenderer>().color;
                         tmpColor.a = 0.49f;
-                        GetComponent<SpriteRenderer>().color = tmpColor;
+                        GetComponentInChildren<SpriteRenderer>().color = tmpColor;
                     }
 
                     if (scaleDown)
@@ -327,7 +327,10 @@ namespace Torvotor.NorbeNix
 
         void GetParameters()
         {
-            InitialScale = transform.localScale;
+            if (!scaleDown || (_currentState != BUTTON_STATE.ENABLE && _currentState != BUTTON_STATE.DISABLE))
+            {
+                InitialScale = transform.localScale;
+            }
             InitialPosition = transform.localPosition;
         }
 

@@ -194,8 +194,12 @@ namespace Torvotor.NorbeNix
                     listEmptyObject = null;
                 }
 
-                firstRowParams = listObject.transform.GetChild(0).gameObject.AddComponent<UIRow>();
-                lastRowParams = listObject.transform.GetChild(0).gameObject.AddComponent<UIRow>();
+                firstRowParams = listObject.transform.GetChild(0).gameObject.GetComponent<UIRow>();
+                if (firstRowParams == null)
+                    firstRowParams = listObject.transform.GetChild(0).gameObject.AddComponent<UIRow>();
+                lastRowParams = listObject.transform.GetChild(listChildCounts - 1).gameObject.GetComponent<UIRow>();
+                if (lastRowParams == null)
+                    lastRowParams = listObject.transform.GetChild(listChildCounts - 1).gameObject.AddComponent<UIRow>();
 
                 rowSize = firstRowParams.rowSize;
             }

@@ -40,6 +40,10 @@ namespace Torvotor.NorbeNix
             {
                 TouchUp(touch);
             }
+            else
+            {
+                panGesture.enabled = true;
+            }
         }
 
         private void PanListener(object sender, EventArgs e)

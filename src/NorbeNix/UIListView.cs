@@ -413,16 +413,18 @@ namespace Torvotor.NorbeNix
 
 				if (curChild.transform.parent == listObject.transform)
 				{
-					if (curChild.transform.localPosition.y < firstUIRowLocalY)
+					// rows run down a vertical list and right along a horizontal one: -x orders the latter as y orders the former
+					float curChildLocalY = orientationState == ListOrientation.HORIZONTAL ? -curChild.transform.localPosition.x : curChild.transform.localPosition.y;
+					if (curChildLocalY < firstUIRowLocalY)
 					{
 						firstUIRow = curChild.gameObject;
-						firstUIRowLocalY = firstUIRow.transform.localPosition.y;
+						firstUIRowLocalY = curChildLocalY;
 					}
 
-					if (curChild.transform.localPosition.y > lastUIRowLocalY)
+					if (curChildLocalY > lastUIRowLocalY)
 					{
 						lastUIRow = curChild.gameObject;
-						lastUIRowLocalY = lastUIRow.transform.localPosition.y;
+						lastUIRowLocalY = curChildLocalY;
 					}
 				}  
 			}
@@ -482,6 +484,8 @@ namespace Torvotor.NorbeNix
 			}
 			else
 			{
+				subMenu = subMenuObject;
+				mainRow = subMenu.transform.parent.parent.gameObject;
 				if (subMenuIenumerator != null)
 				{
 					StopCoroutine(subMenuIenumerator);
@@ -526,7 +530,7 @@ namespace Torvotor.NorbeNix
 		public override void UnblockListMoving(TouchScript.Hit.ITouchHit2D touch, bool onTouch = true)
 		{
 			
-			base.UnblockListMoving(touch, true);
+			base.UnblockListMoving(touch, onTouch);
 			if (BounceCoroutine != null)
 			{
 				StopCoroutine(BounceCoroutine);
