@@ -661,7 +661,7 @@ public class MetronomGUIController : MonoBehaviour
     public void LoadSettings()
     {
         tempo = settings.MetronomeTempo;
-        sliderTempo.value = (float)tempo;
+        sliderTempo.value = tempo;
         tempoTxt.text = tempo.ToString();
         metrumUp = settings.metronomeMetrumUp;
         metrumDown = settings.metronomeMetrumDown;
@@ -878,7 +878,7 @@ public class MetronomGUIController : MonoBehaviour
             tempo = (int)(60d / delayFinal);
             if (tempo > 240)
                 tempo = 240;
-            sliderTempo.value = (float)tempo;
+            sliderTempo.value = tempo;
 	    }
 	    if(firstTap == true)
 	    {
