@@ -39,10 +39,10 @@ namespace Torvotor.Guitar{
 			return res;
 		}
 
-		public string[] GetChordNamesArray(string chordName){
-			string[] res = new string[chordsKeyNotesDictionaries[chordName].Values.Count];
+		public string[] GetChordNamesArray(string keyNote){
+			string[] res = new string[chordsKeyNotesDictionaries[keyNote].Values.Count];
 			int i = 0;
-			foreach(KeyValuePair<string, Chord> pair in chordsKeyNotesDictionaries[chordName]){
+			foreach(KeyValuePair<string, Chord> pair in chordsKeyNotesDictionaries[keyNote]){
 				res[i] = pair.Value.Name;
 				i++;
 			}
@@ -151,8 +151,7 @@ namespace Torvotor.Guitar{
 		}
 
 		public void LoadUserChords(){
-			UserChordsData userChordsData = null; 
-			userChordsData = UserChordsData.LoadFromPlayerPrefs ("UserChordsData");
+			UserChordsData userChordsData = UserChordsData.LoadFromPlayerPrefs ("UserChordsData");
 			if(userChordsData == null || userChordsData.chordsIdsList == null || userChordsData.chordsIdsList.Count < 1){
 				userChordsData = GetDefaultUserData();
 			}
@@ -173,12 +172,10 @@ namespace Torvotor.Guitar{
 			userChords = new List<Chord>();
 			Chord tmpChord;
 			foreach(string chordId in userChordsData.chordsIdsList){
-				tmpChord = new Chord();
 				if(chordsDictionary.TryGetValue(chordId, out tmpChord)){
 					userChords.Add(tmpChord);
 				}
 			}
-			tmpChord = new Chord();
 			if(userChordsData.activeChordId != null && chordsDictionary.TryGetValue(userChordsData.activeChordId, out tmpChord)){
 				activeChord = tmpChord;
 			}
