@@ -318,8 +318,8 @@ public class MetronomGUIController : MonoBehaviour
         Gesture gesture = sender as Gesture;
         if (gesture)
         {
-            DoubleTap_LongPressScript temp = gesture.GetComponent<DoubleTap_LongPressScript>();
-            coroutineSliderChange = SliderChange(temp);
+            DoubleTap_LongPressScript script = gesture.GetComponent<DoubleTap_LongPressScript>();
+            coroutineSliderChange = SliderChange(script);
             coroutineSliderOnOff = true;
             StartCoroutine(coroutineSliderChange);
         }
@@ -454,8 +454,8 @@ public class MetronomGUIController : MonoBehaviour
         if (gesture && metronome.metOFFmove == false)
         {
             metronome.tmpMetOFFPosition = metronome.metronomOFF.localPosition;
-            MetOFF_LongPressScript temp = gesture.GetComponent<MetOFF_LongPressScript>();
-            coroutineMeternomeMove = MeternomeMove(temp);
+            MetOFF_LongPressScript script = gesture.GetComponent<MetOFF_LongPressScript>();
+            coroutineMeternomeMove = MeternomeMove(script);
             StartCoroutine(coroutineMeternomeMove);
             metronome.metronomOFF.localScale += new Vector3(0.2f, 0.2f);            
             settings.beforemetOFFtap = false;            
